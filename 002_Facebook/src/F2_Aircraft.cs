@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses MedicalAircraft behaviour unchanged.
+/// </summary>
+public class F2_Aircraft : MedicalAircraft
+{
+    
+}

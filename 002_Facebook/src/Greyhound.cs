@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Greyhound : SimpleTank
+{
+    protected override string GetGunTransName() 
+    {
+        return "paoguan";
+    }
+}

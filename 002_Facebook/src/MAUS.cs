@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MAUS : U2Tank 
+{
+    protected override string GetGunTransName() 
+    {
+        return "gun";
+    }
+}

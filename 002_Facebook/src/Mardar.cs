@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class Mardar : SimpleTank 
+{
+    protected override string GetGunTransName() 
+    {
+        return "gun";
+    }
+}

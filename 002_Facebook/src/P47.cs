@@ -1,0 +1,7 @@
+/// <summary>
+/// Behaviour comes entirely from FighterAircraft.
+/// </summary>
+public class P47 : FighterAircraft
+{
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds no fields or logic of its own.
+/// </summary>
+public class PvpRewardGUI : MonoBehaviour
+{
+}

@@ -1,0 +1,8 @@
+/*
+ * Empty MonoBehaviour component with no fields or behaviour of its own.
+ */
+using UnityEngine;
+
+public class QuickStartFinalizer : MonoBehaviour
+{
+}

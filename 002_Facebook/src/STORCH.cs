@@ -1,0 +1,6 @@
+/// <summary>
+/// Behaviour comes entirely from FighterAircraft.
+/// </summary>
+public class STORCH : FighterAircraft
+{
+}

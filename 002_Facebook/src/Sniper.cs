@@ -1,0 +1,10 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses RifleMan behaviour unchanged.
+/// </summary>
+public class Sniper : RifleMan
+{
+	
+	
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TestDontDestroyOnLoad : MonoBehaviour
+{
+    private void Awake()
+    {
+        DontDestroyOnLoad(this.gameObject);
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Behaviour comes entirely from F2_Aircraft.
+/// </summary>
+public class YAK9 : F2_Aircraft
+{
+}

@@ -71,7 +71,7 @@ public static class AssetBundleUtils
         }
     }
 
-    public static void Unload(string url, int version, bool allObjects)
+    public static void Unload(string url, int version, bool allObjects = true)
     {
         string key = url + version;
         Unload(key, allObjects);

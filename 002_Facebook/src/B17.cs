@@ -25,6 +25,6 @@ public class B17 : BomberAircraft
             moveComponent = this.gameObject.AddComponent<MC_Aircraft>();
         }
 
-        moveComponent.StartMove(targetPoint, curMoveDirection, this);
+        moveComponent.StartMove(targetPoint, curMoveDirection, this, GetARRIVE_DIS());
     }
 }

@@ -76,12 +76,13 @@ public class DataUtil
 
 	public static string GetCountryHeadCode(Country _country)
 	{
-		return _country switch
+		switch (_country)
 		{
-			Country.DE => "G", 
-			Country.USSR => "R", 
-			_ => "R", 
-		};
+		case Country.DE:
+			return "G";
+		default:
+			return "R";
+		}
 	}
 
 	public static Country AutoConfigEnemyCountry(Country _localCountry)

@@ -5,7 +5,7 @@ using UnityEngine;
 /// Persistent singleton that keeps the game state bit flags, the countries, and the sound settings
 /// across scene loads.
 /// </summary>
-public class GlobalStateKeeper : MonoBehaviour
+public partial class GlobalStateKeeper : MonoBehaviour
 {
     #region static param
 

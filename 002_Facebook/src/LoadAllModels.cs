@@ -43,7 +43,7 @@ public class LoadAllModels : MonoBehaviour
 			while (enumerator.MoveNext())
 			{
 				string current = enumerator.Current;
-				GameObject originalArmy = UnitFactory2D.Instance.GetOriginalArmy(current, Vector3.one, Quaternion.identity, false);
+				GameObject originalArmy = UnitFactory2D.Instance.GetOriginalArmy(current, Vector3.one, Quaternion.identity);
 				originalArmy.name = current;
 				NGUITools.SetLayer(originalArmy, LayerMask.NameToLayer("UI"));
 				UnityEngine.Object.Destroy(originalArmy.GetComponent<BoxCollider>());
@@ -65,7 +65,7 @@ public class LoadAllModels : MonoBehaviour
 		this.tankCodes.Clear();
 		// Splits codes by their second character: 'E' goes to soldiers, 'F' to supers, anything
 		// else to tanks. Each code needs at least two characters.
-		List<string> codeList = BasicAttrManager.instance.GetCodeList(this.country, true, true);
+		List<string> codeList = BasicAttrManager.instance.GetCodeList(this.country);
 		foreach (string current in codeList)
 		{
 			if (current[1] == 'E')

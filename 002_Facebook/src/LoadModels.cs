@@ -42,7 +42,7 @@ public class LoadModels : MonoBehaviour
 		// Pushed units come first in allUnits, and this list sets the grid order. Other short
 		// codes follow with no duplicates.
 		this.allUnits.AddRange(this.excludeUnits);
-		List<string> allUnitShortCode = BasicAttrManager.instance.GetAllUnitShortCode(true);
+		List<string> allUnitShortCode = BasicAttrManager.instance.GetAllUnitShortCode();
 		foreach (string current2 in allUnitShortCode)
 		{
 			if (!this.excludeUnits.Contains(current2))

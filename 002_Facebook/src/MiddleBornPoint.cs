@@ -279,11 +279,11 @@ public class MiddleBornPoint : MonoBehaviour {
 					myUnit = unit;
 					Level = 2;
 					
-					holdUnit.ForceDestroy();
+					holdUnit.ForceDestroy(null);
 
 				}else
                 {
-					unit.ForceDestroy();      // 已有塔，销毁新来的单位
+					unit.ForceDestroy(null);      // 已有塔，销毁新来的单位
 				}
 			}
 		}

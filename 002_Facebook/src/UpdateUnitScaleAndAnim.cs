@@ -84,7 +84,7 @@ public class UpdateUnitScaleAndAnim : MonoBehaviour
 			// two seconds after the level loads.
 			if (!this.isFocus && Time.timeSinceLevelLoad > 2f && ArmyManager.Inst.GetArmyPossess(this.unit.UnitCode) == ArmyPossess.Open)
 			{
-				this.unit.PlayModelAnim(true, true, null, null);
+				this.unit.PlayModelAnim(true, true);
 			}
 			this.isFocus = true;
 		}
@@ -111,14 +111,14 @@ public class UpdateUnitScaleAndAnim : MonoBehaviour
 		}
 		else
 		{
-			this.unit.PlayModelAnim(false, false, null, null);
+			this.unit.PlayModelAnim(false, false);
 			num = 0;
 		}
 		if (num != this.animState)
 		{
 			this.animState = num;
 			bool flag = (num != 1) ? false : true;
-			this.unit.PlayModelAnim(flag, false, null, null);
+			this.unit.PlayModelAnim(flag, false);
 		}
 	}
 }

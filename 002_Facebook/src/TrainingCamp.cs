@@ -1,3 +1,9 @@
+/*
+ * Keeps every unit type's training queue, split into queues still training and idle ones, and
+ * checks population against the three buildings' caps. Training is paid in silver, the shortfall
+ * in diamonds. A repeating refresh moves finished units to ready; changes are sent to the server
+ * with UpdateTrainingCamp when the training page asks for it on closing.
+ */
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -6,20 +12,20 @@ using EZData;
 using MyDebug;
 using Debug = MyDebug.Debug;
 
-public class TrainingCamp_back : MonoBehaviourContext
+public class TrainingCamp : MonoBehaviourContext
 {
-	private static TrainingCamp_back _inst = null;
-	public static TrainingCamp_back Inst
+	private static TrainingCamp _inst = null;
+	public static TrainingCamp Inst
 	{
 		get
 		{
 			if(_inst == null) 
 			{ 
-				_inst = UnityEngine.Object.FindObjectOfType(typeof(TrainingCamp_back)) as TrainingCamp_back;
+				_inst = UnityEngine.Object.FindObjectOfType(typeof(TrainingCamp)) as TrainingCamp;
 				if(_inst == null) 
 				{
 					GameObject obj = new GameObject("TrainingCamp");
-					_inst = obj.AddComponent<TrainingCamp_back>();
+					_inst = obj.AddComponent<TrainingCamp>();
 				}
 				// The object is renamed to the type name whether it was found or newly created.
 				_inst.gameObject.name = _inst.GetType().ToString();
@@ -39,7 +45,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 
 		// Ready units and queued units both count toward population: trainingList and idleList
 		// entries each add ReadyCount times the unit's population.
-		foreach(TrainingInfo_back train in trainingList)
+		foreach(TrainingInfo train in trainingList)
 		{
 			if(_category != ArmyCategory.None)
 			{
@@ -54,7 +60,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 			}
 		}
 
-		foreach(TrainingInfo_back train in idleList)
+		foreach(TrainingInfo train in idleList)
 		{
 			if(_category != ArmyCategory.None)
 			{
@@ -102,8 +108,12 @@ public class TrainingCamp_back : MonoBehaviourContext
 	}
 
 	private bool changed = false;
-	private List<TrainingInfo_back> trainingList = new List<TrainingInfo_back>();
-	private List<TrainingInfo_back> idleList = new List<TrainingInfo_back>();
+	/// <summary>
+	/// Set when the queues changed since the server was last told.
+	/// </summary>
+	private bool needRequest = false;
+	private List<TrainingInfo> trainingList = new List<TrainingInfo>();
+	private List<TrainingInfo> idleList = new List<TrainingInfo>();
 
 	void Awake()
 	{
@@ -148,7 +158,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 					if(entry.Value is Hashtable)
 					{
 						string code = entry.Key.ToString();
-						TrainingInfo_back training = new TrainingInfo_back(code);
+						TrainingInfo training = new TrainingInfo(code);
 						training.Load((Hashtable)entry.Value);
 
 						//Move the training to trainingList or idleList.
@@ -169,7 +179,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 
 		// Sorted by when waiting began before offline progress is computed, so older queues come
 		// first in the list.
-		trainingList.Sort(TrainingInfo_back.CompareByStartWaitingTime);
+		trainingList.Sort(TrainingInfo.CompareByStartWaitingTime);
 
 		//根据玩家离开时间，求出训练结果。
 		CalcTrainingResultDuringLeave();
@@ -197,11 +207,11 @@ public class TrainingCamp_back : MonoBehaviourContext
 
 		Hashtable htTraining = new Hashtable();
 
-		foreach(TrainingInfo_back training in trainingList)
+		foreach(TrainingInfo training in trainingList)
 		{
 			htTraining[training.UnitCode] = training.ExportToHashtable();
 		}
-		foreach(TrainingInfo_back training in idleList)
+		foreach(TrainingInfo training in idleList)
 		{
 			htTraining[training.UnitCode] = training.ExportToHashtable();
 		}
@@ -218,9 +228,9 @@ public class TrainingCamp_back : MonoBehaviourContext
 		{
 			double serverTime = ServersTime.Inst.ServerTime;
 
-			List<TrainingInfo_back> removeList = new List<TrainingInfo_back>();
+			List<TrainingInfo> removeList = new List<TrainingInfo>();
 
-			foreach(TrainingInfo_back training in trainingList)
+			foreach(TrainingInfo training in trainingList)
 			{
 				if(!training.IsTraining())
 				{
@@ -247,7 +257,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 
 			// Moving is done after the loop because removing from trainingList while iterating it
 			// would break the foreach.
-			foreach(TrainingInfo_back training in removeList)
+			foreach(TrainingInfo training in removeList)
 			{
 				RemoveFromTrainingList(training.UnitCode);
 				idleList.Add(training);
@@ -267,7 +277,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 	public void Training(string _unitCode)
 	{
 		//从队列中，找到当前_unitCode的训练队列。
-		TrainingInfo_back training = FindFromTrainingList(_unitCode);
+		TrainingInfo training = FindFromTrainingList(_unitCode);
 
 		//读取当前单位的费用。
 		int lev = UnitLevelManager.Inst.GetUnitLevel(_unitCode);
@@ -327,7 +337,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 					//if the training info was not in idle list.
 					if(training == null)
 					{
-						training = new TrainingInfo_back(_unitCode);
+						training = new TrainingInfo(_unitCode);
 					}
 					
 					training.SetWaitCount(1);
@@ -354,7 +364,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 	public void CancelTraining(string _unitCode)
 	{
 		//get unit item in train list.
-		TrainingInfo_back training = FindFromTrainingList(_unitCode);
+		TrainingInfo training = FindFromTrainingList(_unitCode);
 
 		//if unit item was in train list.
 		if(training != null)
@@ -385,7 +395,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 	{
 		bool reduced = false;
 
-		TrainingInfo_back train = GetTrainingInfo_back(_unitCode);
+		TrainingInfo train = GetTrainingInfo(_unitCode);
 		if(train != null)
 		{
 			if(train.ReadyCount > 0)
@@ -409,10 +419,10 @@ public class TrainingCamp_back : MonoBehaviourContext
 	/// </summary>
 	/// <param name="_unitCode"></param>
 	/// <returns></returns>
-	public TrainingInfo_back GetTrainingInfo_back(string _unitCode)
+	public TrainingInfo GetTrainingInfo(string _unitCode)
 	{
 		//if unit item was in train list.
-		TrainingInfo_back training = FindFromTrainingList(_unitCode);
+		TrainingInfo training = FindFromTrainingList(_unitCode);
 		
 		//if unit item was not in train list, find it in idle list.
 		if(training == null)
@@ -425,7 +435,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 		{
 			// Lookups never return null: an unknown unit gets an empty entry that is added to
 			// idleList, so later lookups find the same object.
-			training = new TrainingInfo_back(_unitCode);
+			training = new TrainingInfo(_unitCode);
 			training.SetWaitCount(0);
 			idleList.Add(training);
 		}
@@ -433,9 +443,9 @@ public class TrainingCamp_back : MonoBehaviourContext
 		return training;
 	}
 
-	public List<TrainingInfo_back> GetTrainingList(ArmyCategory _category)
+	public List<TrainingInfo> GetTrainingList(ArmyCategory _category)
 	{
-		List<TrainingInfo_back> list = new List<TrainingInfo_back>();
+		List<TrainingInfo> list = new List<TrainingInfo>();
 		//add all unit info
 		string unitHeaderCode = Player.Instance.UnitHeadCode;
 		List<string> unitShortCodeList = BasicAttrManager.instance.GetAllUnitShortCode();
@@ -444,10 +454,10 @@ public class TrainingCamp_back : MonoBehaviourContext
 		{
 			if(BasicAttrManager.instance.GetUnitCategory(unitShortCode) == _category)
 			{
-				TrainingInfo_back info = GetTrainingInfo_back(unitHeaderCode+unitShortCode);
+				TrainingInfo info = GetTrainingInfo(unitHeaderCode+unitShortCode);
 				
 				// Entries with nothing ready or waiting are left out, although
-				// GetTrainingInfo_back has just added them to idleList.
+				// GetTrainingInfo has just added them to idleList.
 				if(info.ReadyCount + info.WaitCount > 0)
 				{
 					list.Add(info);
@@ -463,7 +473,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 	/// </summary>
 	/// <returns>The training list.</returns>
 	/// <param name="_workshopType">Workshop type.</param>
-	public List<TrainingInfo_back> GetTrainingList(WorkshopType _workshopType)
+	public List<TrainingInfo> GetTrainingList(WorkshopType _workshopType)
 	{
 		ArmyCategory category = ArmyCategory.None;
 		switch(_workshopType)
@@ -483,17 +493,17 @@ public class TrainingCamp_back : MonoBehaviourContext
 	}
 	
 	//move training item in train list.
-	TrainingInfo_back RemoveFromTrainingList(string _unitCode)
+	TrainingInfo RemoveFromTrainingList(string _unitCode)
 	{
-		TrainingInfo_back training = FindFromTrainingList(_unitCode);
+		TrainingInfo training = FindFromTrainingList(_unitCode);
 		trainingList.Remove(training);
 		return training;
 	}
 	
 	//move training item in idle list.
-	TrainingInfo_back RemoveFromIdleList(string _unitCode)
+	TrainingInfo RemoveFromIdleList(string _unitCode)
 	{
-		TrainingInfo_back training = FindFromIdleList(_unitCode);
+		TrainingInfo training = FindFromIdleList(_unitCode);
 		idleList.Remove(training);
 		return training;
 	}
@@ -505,10 +515,10 @@ public class TrainingCamp_back : MonoBehaviourContext
 	{
 		if(trainingList.Count > 0)
 		{
-			List<TrainingInfo_back> removeList = new List<TrainingInfo_back>();
+			List<TrainingInfo> removeList = new List<TrainingInfo>();
 			
 			//update training item and get 
-			foreach(TrainingInfo_back training in trainingList)
+			foreach(TrainingInfo training in trainingList)
 			{
 				//if current item was not training, start to train unit.
 				if(!training.IsTraining())
@@ -538,7 +548,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 			}
 			
 			//move training item which wait count is 0 to idle list.
-			foreach(TrainingInfo_back training in removeList)
+			foreach(TrainingInfo training in removeList)
 			{
 				RemoveFromTrainingList(training.UnitCode);
 				idleList.Add(training);
@@ -547,12 +557,12 @@ public class TrainingCamp_back : MonoBehaviourContext
 			}
 		}
 		
-		//if any change occur, send message
+		//if any change occur, keep it for the next request
 		if(changed)
 		{
 			RefreshCurPopu();
 			changed = false;
-			RequestUpdate("update");
+			needRequest = true;
 		}
 	}
 
@@ -563,7 +573,7 @@ public class TrainingCamp_back : MonoBehaviourContext
 	public double GetTotalTrainingRemainTime()
 	{
 		double totalRemainTime = 0;
-		foreach(TrainingInfo_back train in trainingList)
+		foreach(TrainingInfo train in trainingList)
 		{
 			// Adds the remaining time of each queue; units waiting but not started count their
 			// full cost.
@@ -578,11 +588,11 @@ public class TrainingCamp_back : MonoBehaviourContext
 	/// </summary>
 	/// <param name="_unitCode"></param>
 	/// <returns></returns>
-	TrainingInfo_back FindFromTrainingList(string _unitCode)
+	TrainingInfo FindFromTrainingList(string _unitCode)
 	{
-		TrainingInfo_back foundTraining = null;
+		TrainingInfo foundTraining = null;
 
-		foreach(TrainingInfo_back training in trainingList)
+		foreach(TrainingInfo training in trainingList)
 		{
 			if(training.UnitCode == _unitCode)
 			{
@@ -598,11 +608,11 @@ public class TrainingCamp_back : MonoBehaviourContext
 	/// </summary>
 	/// <param name="_unitCode"></param>
 	/// <returns></returns>
-	TrainingInfo_back FindFromIdleList(string _unitCode)
+	TrainingInfo FindFromIdleList(string _unitCode)
 	{
-		TrainingInfo_back foundIdle = null;
+		TrainingInfo foundIdle = null;
 		
-		foreach(TrainingInfo_back idle in idleList)
+		foreach(TrainingInfo idle in idleList)
 		{
 			if(idle.UnitCode == _unitCode)
 			{
@@ -611,6 +621,17 @@ public class TrainingCamp_back : MonoBehaviourContext
 			}
 		}
 		return foundIdle;
+	}
+
+	public bool NeedRequestUpdate()
+	{
+		return needRequest;
+	}
+
+	public void RequestUpdate()
+	{
+		needRequest = false;
+		RequestUpdate("update");
 	}
 
 	/// <summary>
@@ -630,16 +651,16 @@ public class TrainingCamp_back : MonoBehaviourContext
 	/// get all training info.
 	/// </summary>
 	/// <returns>training info</returns>
-	public List<TrainingInfo_back> GetAllTrainingInfo_back()
+	public List<TrainingInfo> GetAllTrainingInfo()
 	{
-		List<TrainingInfo_back> listInfo = new List<TrainingInfo_back>();
+		List<TrainingInfo> listInfo = new List<TrainingInfo>();
 		
-		foreach(TrainingInfo_back info in trainingList)
+		foreach(TrainingInfo info in trainingList)
 		{
 			listInfo.Add(info);
 		}
 		
-		foreach(TrainingInfo_back info in idleList)
+		foreach(TrainingInfo info in idleList)
 		{
 			listInfo.Add(info);
 		}

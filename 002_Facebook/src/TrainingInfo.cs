@@ -1,9 +1,14 @@
+/*
+ * One unit type's training queue: how many are waiting, how many are ready, and the server times
+ * the queue began waiting and the current unit began training. It saves to and loads from the
+ * {swt,stt,wc,rc} table the server keeps, and works out remaining times from the training cost.
+ */
 using UnityEngine;
 using System.Collections;
 using System;
 
 [System.Serializable]
-public class TrainingInfo_back
+public class TrainingInfo
 {
 	private string unitCode;
 	public string UnitCode{ get { return unitCode; } }
@@ -19,8 +24,13 @@ public class TrainingInfo_back
 
 	private int readyCount;
 	public int ReadyCount { get { return readyCount;} }
+
+	/// <summary>
+	/// Trained units ready to be sent into battle.
+	/// </summary>
+	public int Quantity { get { return readyCount; } }
 	
-	public TrainingInfo_back(string _unitCode)
+	public TrainingInfo(string _unitCode)
 	{
 		this.unitCode = _unitCode;
 
@@ -37,15 +47,15 @@ public class TrainingInfo_back
 		//Json string example:
 		//{"swt":"1416902768","stt":"1416902774","wc":"3","rc":"3"}
 		
-		Hashtable htTrainingInfoBack = new Hashtable();
+		Hashtable htTrainingInfo = new Hashtable();
 		// Times are written with one decimal place, and counts as strings, to match the format
 		// Load parses back.
-		htTrainingInfoBack["swt"] = startWaitingTime.ToString("F1");
-		htTrainingInfoBack["stt"] = startTrainingTime.ToString("F1");
-		htTrainingInfoBack["wc"] = waitCount.ToString();
-		htTrainingInfoBack["rc"] = readyCount.ToString();
+		htTrainingInfo["swt"] = startWaitingTime.ToString("F1");
+		htTrainingInfo["stt"] = startTrainingTime.ToString("F1");
+		htTrainingInfo["wc"] = waitCount.ToString();
+		htTrainingInfo["rc"] = readyCount.ToString();
 		
-		return htTrainingInfoBack;
+		return htTrainingInfo;
 	}
 	
 	public void Load(Hashtable _table)
@@ -272,7 +282,7 @@ public class TrainingInfo_back
 	/// <param name="t1"></param>
 	/// <param name="t2"></param>
 	/// <returns></returns>
-	public static int CompareByStartWaitingTime(TrainingInfo_back t1,TrainingInfo_back t2){
+	public static int CompareByStartWaitingTime(TrainingInfo t1,TrainingInfo t2){
 		int compareResult = 0;
 		// Null entries sort after all non-null entries.
 		if(t1 == null){
@@ -299,7 +309,7 @@ public class TrainingInfo_back
 	/// <param name="t1"></param>
 	/// <param name="t2"></param>
 	/// <returns></returns>
-	public static int CompareByUnitIndex(TrainingInfo_back t1, TrainingInfo_back t2)
+	public static int CompareByUnitIndex(TrainingInfo t1, TrainingInfo t2)
 	{
 		int compareResult = 0;
 		if(t1 == null){

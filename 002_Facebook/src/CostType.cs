@@ -1,0 +1,6 @@
+/*
+ * What a price is paid in.
+ */
+public enum CostType
+{
+}

@@ -1,0 +1,8 @@
+/*
+ * The two fonts of the UI labels.
+ */
+public enum Fonts
+{
+    First,
+    Second
+}

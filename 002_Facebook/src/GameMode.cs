@@ -1,0 +1,7 @@
+/*
+ * The way a battle is played.
+ */
+public enum GameMode
+{
+    FightForFlag
+}

@@ -1,0 +1,8 @@
+/*
+ * The size of a unit's health bar.
+ */
+public enum HealbarSize
+{
+    S,
+    M
+}

@@ -1,0 +1,6 @@
+/*
+ * The length of the battlefield.
+ */
+public enum MapLength
+{
+}

@@ -1,0 +1,9 @@
+/*
+ * How a middle born point prompt shows.
+ */
+public enum PromptState
+{
+    Static,
+    Flicker,
+    Hide
+}

@@ -1,0 +1,9 @@
+/*
+ * The styles of the PvP robot.
+ */
+public enum RobotType
+{
+    normal,
+    attack,
+    defense
+}

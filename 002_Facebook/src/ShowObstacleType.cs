@@ -1,0 +1,10 @@
+/*
+ * The obstacles the battle preview describes.
+ */
+public enum ShowObstacleType
+{
+    none,
+    EffectSpeedArea,
+    ObstacleBox,
+    SandBags
+}

@@ -1,0 +1,10 @@
+/*
+ * The sounds a unit makes.
+ */
+public enum SoundType
+{
+    fire,
+    expl,
+    bomb,
+    come
+}

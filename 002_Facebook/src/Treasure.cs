@@ -1,0 +1,8 @@
+/*
+ * The resources a city produces.
+ */
+public enum Treasure
+{
+    Gold,
+    Iron
+}

@@ -1,0 +1,133 @@
+// One run of the game: the engine's settings, the scenes, and the typed commands of README.md.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+
+namespace Launcher
+{
+    public class Session
+    {
+        public readonly Settings Settings;
+        public bool Ended;
+
+        public Session(Settings settings)
+        {
+            Settings = settings;
+        }
+
+        /// Sets the engine up, registers the scenes and loads Level0.
+        public string Start()
+        {
+            EngineHost.Reset();
+            Directory.CreateDirectory(Settings.Data);
+            EngineHost.DataFolder = Settings.Data;
+            EngineHost.DeviceId = Settings.Device;
+            Scenes.Register(this);
+            Application.LoadLevel("Level0");
+            EngineHost.Step();
+            return "started Level0";
+        }
+
+        public string Execute(string line)
+        {
+            var words = Split(line);
+            if (words.Count == 0) return string.Empty;
+            try
+            {
+                switch (words[0])
+                {
+                    case "screen": return View.Show();
+                    case "click": return Click(words[1]);
+                    case "tap": return Pointer(Vector(words, 1), Vector(words, 1));
+                    case "drag": return Pointer(Vector(words, 1), Vector(words, 3));
+                    case "key":
+                        EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                        EngineHost.Step();
+                        return "key " + words[1];
+                    case "type": return Type(words[1], words.Count > 2 ? words[2] : string.Empty);
+                    case "wait":
+                        EngineHost.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
+                        return "time " + Time.time.ToString("0.0");
+                    case "add": return Add(words[1], words.Count > 2 ? words[2] : null);
+                    case "quit":
+                        Ended = true;
+                        return "bye";
+                    default: return "unknown command: " + words[0];
+                }
+            }
+            catch (Exception e)
+            {
+                return "error: " + e.Message;
+            }
+        }
+
+        static List<string> Split(string line)
+        {
+            var words = new List<string>();
+            var sb = new StringBuilder();
+            bool quoted = false, any = false;
+            foreach (char c in line)
+            {
+                if (c == '"') { quoted = !quoted; any = true; if (quoted && sb.Length == 0) sb.Append(c); continue; }
+                if (char.IsWhiteSpace(c) && !quoted)
+                {
+                    if (any) words.Add(sb.ToString());
+                    sb.Length = 0;
+                    any = false;
+                    continue;
+                }
+                sb.Append(c);
+                any = true;
+            }
+            if (any) words.Add(sb.ToString());
+            return words;
+        }
+
+        static Vector3 Vector(List<string> words, int at)
+        {
+            return new Vector3(float.Parse(words[at]), float.Parse(words[at + 1]), 0f);
+        }
+
+        string Pointer(Vector3 from, Vector3 to)
+        {
+            EngineHost.SetMouse(from, true);
+            EngineHost.Step();
+            const int steps = 5;
+            for (int i = 1; i <= steps; i++)
+            {
+                EngineHost.SetMouse(Vector3.Lerp(from, to, i / (float)steps), true);
+                EngineHost.Step();
+            }
+            EngineHost.SetMouse(to, false);
+            EngineHost.Step();
+            return "pointer up at " + to.x + " " + to.y;
+        }
+
+        string Click(string target)
+        {
+            string result = View.Click(target);
+            EngineHost.Step();
+            return result;
+        }
+
+        string Type(string path, string text)
+        {
+            string result = View.Type(path, text);
+            EngineHost.Step();
+            return result;
+        }
+
+        string Add(string className, string path)
+        {
+            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
+            if (type == null) return "no class " + className;
+            var go = path != null ? (GameObject.Find(path) ?? new GameObject(path)) : new GameObject(className);
+            go.AddComponent(type);
+            EngineHost.Step();
+            return "added " + className + " to " + go.name;
+        }
+    }
+}

@@ -1,0 +1,163 @@
+// Stands in for the Java side of the Google Play Games plugin on the game's activity
+// (com.unity3d.player.UnityPlayerActivity): sign-in of the local player, achievements, invitable
+// players, native alerts, prompts and local notifications, answering through UnitySendMessage to
+// the "GPGSManager" object as the Java plugin does.
+using System;
+using System.Collections.Generic;
+
+namespace com.unity3d.player
+{
+    using Player = com.google.android.gms.games.Player;
+
+    public partial class UnityPlayerActivity
+    {
+        private const string Receiver = "GPGSManager";
+
+        private Player signedInPlayer;
+        private int lastNotificationId;
+
+        /// <summary>Achievement ids unlocked by the signed-in player.</summary>
+        public readonly HashSet<string> UnlockedAchievements = new HashSet<string>();
+
+        public void UnityCallSignIn()
+        {
+            signedInPlayer = new Player(AndroidPhone.Setting("id", "local-player"),
+                                        AndroidPhone.Setting("name", "Player"),
+                                        DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            UnityPlayer.UnitySendMessage(Receiver, "onSignInSucceeded", signedInPlayer.getPlayerId());
+        }
+
+        public void UnityCallSignOut()
+        {
+            signedInPlayer = null;
+        }
+
+        public bool UnityCallIsSigndIn()
+        {
+            return signedInPlayer != null;
+        }
+
+        public Player UnityCallGetPlayerInfo()
+        {
+            return signedInPlayer;
+        }
+
+        public void UnityCallShowAchievements()
+        {
+            AndroidPhone.Show("achievements", "Achievements", string.Join(", ", UnlockedAchievements), null, null);
+        }
+
+        public void UnityCallUnlockAchievement(string achievementId)
+        {
+            UnlockedAchievements.Add(achievementId);
+        }
+
+        public void UnityCallShowLeaderboard()
+        {
+            AndroidPhone.Show("leaderboard", "Leaderboards", "", null, null);
+        }
+
+        /// <summary>Nobody has invited this phone: the inbox is empty.</summary>
+        public void UnityCallShowInvitationInbox()
+        {
+            AndroidPhone.Show("invitations", "Invitations", "", null, null);
+        }
+
+        /// <summary>The player picker has no one to pick; it can only be cancelled.</summary>
+        public void UnityCallInvitePlayers(int minPlayers, int maxPlayers)
+        {
+            AndroidPhone.Show("invite", "Invite players", string.Format("{0}-{1} players", minPlayers, maxPlayers),
+                new string[] { "Cancel" },
+                delegate(int button, string text) { UnityPlayer.UnitySendMessage(Receiver, "OnInvitePlayersCancelled", ""); });
+        }
+
+        /// <summary>No room is ever joined here (no other phone), so there is no waiting room to close.</summary>
+        public void UnityCallDismissWaitingRoom()
+        {
+        }
+
+        /// <summary>No room is ever joined here (no other phone), so there is no room to leave.</summary>
+        public void UnityCallLeaveRoom()
+        {
+        }
+
+        /// <summary>Answers the friends of the settings file as the plugin's JSON rows.</summary>
+        public void UnityCallLoadInvitablePlayers()
+        {
+            if (signedInPlayer == null)
+            {
+                UnityPlayer.UnitySendMessage(Receiver, "onPlayersLoadedFailed", "not signed in");
+                return;
+            }
+            List<object> rows = new List<object>();
+            Dictionary<string, object> settings = AndroidPhone.Settings();
+            List<object> friends = settings.ContainsKey("friends") ? settings["friends"] as List<object> : null;
+            if (friends != null)
+            {
+                foreach (object o in friends)
+                {
+                    Dictionary<string, object> friend = o as Dictionary<string, object>;
+                    if (friend == null || !friend.ContainsKey("id"))
+                    {
+                        continue;
+                    }
+                    Dictionary<string, object> row = new Dictionary<string, object>();
+                    row["playerId"] = friend["id"];
+                    row["playerName"] = friend.ContainsKey("name") ? friend["name"] : friend["id"];
+                    row["retrievedTimestamp"] = signedInPlayer.getRetrievedTimestamp();
+                    rows.Add(row);
+                }
+            }
+            UnityPlayer.UnitySendMessage(Receiver, "onPlayersLoadedSucceeded", MiniJsonCore.Serialize(rows));
+        }
+
+        /// <summary>An empty button label means no such button.</summary>
+        public void ShowAlert(string title, string msg, string positiveButton, string negativeButton)
+        {
+            List<string> buttons = new List<string>();
+            if (!string.IsNullOrEmpty(positiveButton))
+            {
+                buttons.Add(positiveButton);
+            }
+            if (!string.IsNullOrEmpty(negativeButton))
+            {
+                buttons.Add(negativeButton);
+            }
+            string[] labels = buttons.ToArray();
+            AndroidPhone.Show("alert", title, msg, labels,
+                delegate(int button, string text) { UnityPlayer.UnitySendMessage(Receiver, "onAlertButtonClicked", labels[button]); });
+        }
+
+        public void ShowAlertPrompt(string title, string msg, string promptHint, string promptText, string positiveButton, string negativeButton, bool singleLine, int maxLength)
+        {
+            PhoneDialog dialog = AndroidPhone.Show("prompt", title, msg, new string[] { positiveButton, negativeButton },
+                delegate(int button, string text)
+                {
+                    if (text.Length > maxLength)
+                    {
+                        text = text.Substring(0, maxLength);
+                    }
+                    UnityPlayer.UnitySendMessage(Receiver, "promptFinishedWithText", text);
+                });
+            dialog.PromptText = promptText;
+        }
+
+        public int ScheduleNotification(long secondsFromNow, string title, string subtitle, string tickerText)
+        {
+            PhoneNotification notification = new PhoneNotification();
+            notification.Title = title;
+            notification.Subtitle = subtitle;
+            notification.TickerText = tickerText;
+            notification.SecondsFromNow = secondsFromNow;
+            notification.ScheduledAt = DateTime.Now;
+            lastNotificationId++;
+            AndroidPhone.Notifications[lastNotificationId] = notification;
+            return lastNotificationId;
+        }
+
+        public void CancelNotification(int notificationId)
+        {
+            AndroidPhone.Notifications.Remove(notificationId);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for NGUI's UISprite: a widget showing one sprite of an atlas, by name.
+using UnityEngine;
+
+public class UISprite : UIWidget
+{
+    public enum Type
+    {
+        Simple,
+        Sliced,
+        Tiled,
+        Filled,
+        Advanced,
+    }
+
+    public string spriteName;
+    public Type type = Type.Simple;
+}

@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.Rigidbody: a marker component (no physics simulation here).
+namespace UnityEngine
+{
+    public class Rigidbody : Component
+    {
+    }
+}

@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.Texture: an image's size.
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public virtual int width
+        {
+            get { return 0; }
+        }
+
+        public virtual int height
+        {
+            get { return 0; }
+        }
+    }
+}

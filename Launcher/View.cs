@@ -88,7 +88,13 @@ namespace Launcher
 
         static IEnumerable<T> Active<T>() where T : Component
         {
-            return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().OrderBy(c => PathOf(c.transform));
+            return UnityEngine.Object.FindObjectsOfType(typeof(T)).Cast<T>().Where(c => Shown(c.transform)).OrderBy(c => PathOf(c.transform));
+        }
+
+        /// A closed popup is scaled to nothing.
+        static bool Shown(Transform t)
+        {
+            return t == null || (t.localScale.x != 0f && Shown(t.parent));
         }
 
         public static string PathOf(Transform t)

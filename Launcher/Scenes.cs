@@ -13,6 +13,10 @@ namespace Launcher
         {
             session = s;
             EngineHost.RegisterScene("Level0", Level0);
+            EngineHost.RegisterScene("Level1", Level1Scene.Build);
+            EngineHost.RegisterScene("Level2", Level2Scene.Build);
+            EngineHost.RegisterScene("Level3", Level3Scene.Build);
+            FightScene.Register();
             EngineHost.RegisterResource("Keys", () => new Keys { fileKey = s.Settings.FileKey });
             foreach (string file in Directory.GetFiles(Path.Combine(s.Settings.Content, "002_Facebook", "Config")))
             {
@@ -35,6 +39,7 @@ namespace Launcher
             config.gate_url = session.Settings.Server + "/index.php";
             config.updateList_url = session.Settings.Server + "/UpdateList_{0}.txt";
             config.key = session.Settings.Key;
+            PhotonNetwork.ServerAddress = session.Settings.Photon;
             var controller = Make("GameController");
             controller.AddComponent<GameController>().Config = config;
             Make("GPGSManager").AddComponent<GPGSManager>();

@@ -20,9 +20,12 @@ namespace Launcher
         /// The checkout holding 002_Facebook (its Config tables are the project's Resources).
         static string FindContent()
         {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
             {
-                if (Directory.Exists(Path.Combine(dir.FullName, "002_Facebook"))) return dir.FullName;
+                for (var dir = new DirectoryInfo(start); dir != null; dir = dir.Parent)
+                {
+                    if (Directory.Exists(Path.Combine(dir.FullName, "002_Facebook"))) return dir.FullName;
+                }
             }
             return Directory.GetCurrentDirectory();
         }

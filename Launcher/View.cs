@@ -32,6 +32,7 @@ namespace Launcher
             }
             foreach (string line in GUIRecorder.Lines) sb.AppendLine("gui " + line);
             foreach (PhoneDialog dialog in AndroidPhone.Shown.Where(d => d.Open)) sb.AppendLine("phone " + dialog);
+            foreach (var note in AndroidPhone.Notifications) sb.AppendLine("notification " + note.Key + ": " + note.Value.Title + " in " + note.Value.SecondsFromNow + " s");
             foreach (string line in EngineHost.Log.Skip(Math.Max(0, EngineHost.Log.Count - 8))) sb.AppendLine("log " + line);
             return sb.ToString().TrimEnd();
         }

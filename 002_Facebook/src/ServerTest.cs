@@ -37,8 +37,8 @@ public class ServerTest : MonoBehaviour
     void Test()
     {
         string jsonRPC = GetJsonRPC("Model_Profile", methodList[UnityEngine.Random.Range(0,2)]);
-            jsonRPC = encryption.Encrypt(jsonRPC, "KEY_HERE");
-            WWWHelper h = new WWWHelper("http://localhost/RTT2DExt/index.php", jsonRPC, gameObject);
+            jsonRPC = encryption.Encrypt(jsonRPC, GameController.Instance.Config.key);
+            WWWHelper h = new WWWHelper(GameController.Instance.Config.gate_url, jsonRPC, gameObject);
     }
     string GetJsonRPC(string methodMode, string method, params object[] values)
     {
@@ -65,7 +65,7 @@ public class ServerTest : MonoBehaviour
 
     public void OnWWWSuccess(string data)
     {
-        data = encryption.Decrypt(data,"KEY_HERE");
+        data = encryption.Decrypt(data, GameController.Instance.Config.key);
         Debug.Log(data);
         Debug.Log(count);
         Debug.Log((float)count/maxcount);

@@ -129,6 +129,9 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            foreach (RequireComponent need in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+                foreach (Type t in new[] { need.m_Type0, need.m_Type1, need.m_Type2 })
+                    if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (inScene && activeInHierarchy) EngineHost.Activate(c);

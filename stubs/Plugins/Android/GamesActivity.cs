@@ -1,7 +1,7 @@
 // Stands in for the Java side of the Google Play Games plugin on the game's activity
 // (com.unity3d.player.UnityPlayerActivity): sign-in of the local player, achievements, invitable
-// players, native alerts, prompts and local notifications, answering through UnitySendMessage to
-// the "GPGSManager" object as the Java plugin does.
+// players, a room of the local player alone, native alerts, prompts and local notifications,
+// answering through UnitySendMessage to the "GPGSManager" object as the Java plugin does.
 using System;
 using System.Collections.Generic;
 
@@ -15,6 +15,8 @@ namespace com.unity3d.player
 
         private Player signedInPlayer;
         private int lastNotificationId;
+        private bool inRoom;
+        private PhoneDialog waitingRoom;
 
         /// <summary>Achievement ids unlocked by the signed-in player.</summary>
         public readonly HashSet<string> UnlockedAchievements = new HashSet<string>();
@@ -57,28 +59,68 @@ namespace com.unity3d.player
             AndroidPhone.Show("leaderboard", "Leaderboards", "", null, null);
         }
 
-        /// <summary>Nobody has invited this phone: the inbox is empty.</summary>
+        /// <summary>Nobody has invited this phone: the inbox is empty; backing out cancels it.</summary>
         public void UnityCallShowInvitationInbox()
         {
-            AndroidPhone.Show("invitations", "Invitations", "", null, null);
+            AndroidPhone.Show("invitations", "Invitations", "", new string[] { "Back" },
+                delegate(int button, string text) { UnityPlayer.UnitySendMessage(Receiver, "OnInvitationCancelled", ""); });
         }
 
-        /// <summary>The player picker has no one to pick; it can only be cancelled.</summary>
+        /// <summary>
+        /// The player picker: auto-match creates a room, cancel answers OnInvitePlayersCancelled.
+        /// </summary>
         public void UnityCallInvitePlayers(int minPlayers, int maxPlayers)
         {
             AndroidPhone.Show("invite", "Invite players", string.Format("{0}-{1} players", minPlayers, maxPlayers),
-                new string[] { "Cancel" },
-                delegate(int button, string text) { UnityPlayer.UnitySendMessage(Receiver, "OnInvitePlayersCancelled", ""); });
+                new string[] { "Auto-match", "Cancel" },
+                delegate(int button, string text)
+                {
+                    if (button == 0)
+                    {
+                        CreateRoom(minPlayers, maxPlayers);
+                    }
+                    else
+                    {
+                        UnityPlayer.UnitySendMessage(Receiver, "OnInvitePlayersCancelled", "");
+                    }
+                });
         }
 
-        /// <summary>No room is ever joined here (no other phone), so there is no waiting room to close.</summary>
+        /// <summary>
+        /// No other phone is here, so the room holds the local player only and its waiting room
+        /// waits for the others until it is dismissed or left.
+        /// </summary>
+        private void CreateRoom(int minPlayers, int maxPlayers)
+        {
+            if (signedInPlayer == null)
+            {
+                UnityPlayer.UnitySendMessage(Receiver, "onRoomCreatedFailed", "not signed in");
+                return;
+            }
+            inRoom = true;
+            UnityPlayer.UnitySendMessage(Receiver, "onRoomJoinedOrCreated", "");
+            UnityPlayer.UnitySendMessage(Receiver, "onConnectedToRoom", "");
+            waitingRoom = AndroidPhone.Show("waiting", "Waiting room",
+                string.Format("{0} joined, waiting for {1}-{2} more", signedInPlayer.getDisplayName(), minPlayers, maxPlayers),
+                new string[] { "Leave room" }, delegate(int button, string text) { UnityCallLeaveRoom(); });
+        }
+
         public void UnityCallDismissWaitingRoom()
         {
+            if (waitingRoom != null)
+            {
+                waitingRoom.Open = false;
+            }
         }
 
-        /// <summary>No room is ever joined here (no other phone), so there is no room to leave.</summary>
         public void UnityCallLeaveRoom()
         {
+            UnityCallDismissWaitingRoom();
+            if (inRoom)
+            {
+                inRoom = false;
+                UnityPlayer.UnitySendMessage(Receiver, "onLeftRoom", "");
+            }
         }
 
         /// <summary>Answers the friends of the settings file as the plugin's JSON rows.</summary>

@@ -45,6 +45,7 @@ namespace com.unity3d.player
                     Debug.LogWarning("UnitySendMessage: object " + message[0] + " not found");
                     continue;
                 }
+                Debug.Log("Phone sends " + message[0] + "." + message[1] + "(" + message[2] + ")");
                 go.SendMessage(message[1], message[2]);
             }
         }

@@ -75,7 +75,7 @@ namespace Launcher
             play.tweenTarget = go;
             play.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
             play.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
-            go.AddComponent<PageTween>();
+            go.AddComponent<PageTween>().playTween = play;
             go.transform.localScale = Vector3.zero;
             go.SetActive(activeAtStart);
             return go;

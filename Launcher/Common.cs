@@ -51,6 +51,12 @@ namespace Launcher
             popup.AddComponent<NguiRootContext>();
             popup.AddComponent<AlertPopLogic>().View = popup.GetComponent<NguiRootContext>();
             UiKit.Sprite(popup.transform, "Background", "AlertBackground");
+            foreach (string button in new[] { "OnButtonClicked", "OnButton1Clicked", "OnButton2Clicked" })
+            {
+                var go = UiKit.Button(popup.transform, button.Replace("On", "").Replace("Clicked", ""));
+                go.AddComponent<CloseMyself>().functionName = "ClickSecondMask";
+                go.AddComponent<NguiCommandBinding>().Path = button;
+            }
             return popup;
         }
 

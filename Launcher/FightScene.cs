@@ -25,7 +25,7 @@ namespace Launcher
             var root = UiKit.Root("FightUI");
             var uiCamera = root.transform.Find("Camera");
             uiCamera.name = "UICamera";
-            uiCamera.GetComponent<Camera>().orthographicSize = Screen.height / 2f;
+            uiCamera.GetComponent<Camera>().orthographicSize = 1f;
             Transform ui = root.transform;
             UiKit.Make("LoadingUtil", ui).AddComponent<LoadingUtil>();
             UiKit.Make("BattleSceneLoader", ui).AddComponent<BattleSceneLoader>();
@@ -44,7 +44,10 @@ namespace Launcher
             logic.enemyNameLabel = UiKit.Label(inGame.transform, "EnemyName");
             logic.flagSprite = UiKit.Sprite(logic.enemyNameLabel.transform, "Flag");
 
-            var preview = UiKit.Popup(inGame.transform, "PreviewPanel");
+            // An online battle skips the preview: InGameUI.Start attacks at once through the panel,
+            // which must be awake (active, scaled to nothing) to hear LoadingCompleted.
+            bool online = CityManager.inst.GetCurrentMissionBriefInfo().cityType == CityType.PVP;
+            var preview = UiKit.Popup(inGame.transform, "PreviewPanel", online);
             logic.previewPanelTween = preview.GetComponent<UIPlayTween>();
             var previewLogic = preview.AddComponent<GamePreviewPanel>();
             previewLogic.unitInfoPrefab = UnitInfo(ui);

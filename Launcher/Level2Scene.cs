@@ -20,6 +20,8 @@ namespace Launcher
             var ui = root.transform;
             var pages = Common.Pages(ui);
             UiKit.Make("LoadingUtil", ui).AddComponent<LoadingUtil>();
+            // The battle's commander (with its FightingManager) that a mission start needs; it stays.
+            new GameObject("PlayerCommander2D").AddComponent<PlayerCommander2D>();
 
             // "Main": the main page's root context (RootMain: MainPage, Player) over the menu and the map.
             var main = UiKit.Make("Main", ui);

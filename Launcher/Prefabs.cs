@@ -52,7 +52,7 @@ namespace Launcher
             EngineHost.RegisterResource("Prefab/Others/HealthBar", HealthBar);
             EngineHost.RegisterResource("Prefab/Others/Mine", Mine);
             EngineHost.RegisterResource("Prefab/Others/PointRevealer", () => Make("PointRevealer").AddComponent<PointRevealer>().gameObject);
-            EngineHost.RegisterResource("Prefab/Others/targetCircle", () => Make("targetCircle"));
+            EngineHost.RegisterResource("Prefab/Others/targetCircle", TargetCircle);
             EngineHost.RegisterResource("Prefab/Tutorial/DrawPathLineAnim", () => Make("DrawPathLineAnim"));
             EngineHost.RegisterResource("Prefab/Audio/BattleMusic", () => Make("BattleMusic").AddComponent<AudioSource>().gameObject);
             EngineHost.RegisterResource("Material/PathLine", () => new Material(Shader.Find("Particles/Additive")) { name = "PathLine" });
@@ -257,6 +257,16 @@ namespace Launcher
             pop.tweenPosition.enabled = false;
             pop.playTween = root.AddComponent<UIPlayTween>();
             pop.playTween.tweenTarget = root;
+            return root;
+        }
+
+        /// The marker at the end of a dragged path: up to three rings, one a squad member.
+        static GameObject TargetCircle()
+        {
+            var root = Make("targetCircle");
+            var circle = root.AddComponent<global::TargetCircle>();
+            circle.tarSprs = new PackedSprite[3];
+            for (int i = 0; i < 3; i++) circle.tarSprs[i] = Make("Ring" + (i + 1), root).AddComponent<PackedSprite>();
             return root;
         }
 

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using UnityEngine;
 
@@ -18,10 +19,22 @@ namespace Launcher
             Settings = settings;
         }
 
-        /// Sets the engine up, registers the scenes and loads Level0.
+        /// Sets the engine up, registers the scenes and loads Level0, as a new process of the game
+        /// would (tests start many in one process).
         public string Start()
         {
+            PhotonNetwork.Disconnect();
             EngineHost.Reset();
+            // The game's singletons of the last start (a static holding its own class's instance) are
+            // gone, as are the unit events' handlers of its destroyed commanders.
+            foreach (Type type in typeof(Player).Assembly.GetTypes())
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                    if (field.FieldType == type && type.IsClass && !field.IsInitOnly) field.SetValue(null, null);
+            UnitManager2D.UnitStartedEndEvent = null;
+            UnitManager2D.UnitDestroyEvent = null;
+            UnitManager2D.UnitBeAttackEvent = null;
+            AndroidPhone.Shown.Clear();
+            ChartBoostAndroid.Calls.Clear();
             Directory.CreateDirectory(Settings.Data);
             EngineHost.DataFolder = Settings.Data;
             EngineHost.DeviceId = Settings.Device;

@@ -82,6 +82,19 @@ namespace Launcher
             if (path == "prompt") return AndroidPhone.AnswerPrompt(text) ? "typed " + text : "no prompt";
             GameObject go = GameObject.Find(path);
             UILabel label = go != null ? go.GetComponentInChildren<UILabel>() : null;
+            int dot = path.IndexOf('.');
+            if (label == null && dot > 0)
+            {
+                // A text field bound to an NData property (Root.Path).
+                foreach (NguiRootContext root in Active<NguiRootContext>())
+                {
+                    Property property = root.name == path.Substring(0, dot) && root.context != null ? root.context.FindProperty(path.Substring(dot + 1)) : null;
+                    var field = property as Property<string>;
+                    if (field == null) continue;
+                    field.SetValue(text);
+                    return "typed " + text;
+                }
+            }
             if (label == null) return "nothing at " + path;
             label.text = text;
             return "typed " + text;

@@ -1,6 +1,7 @@
 /*
  * Gives a unit that is being initialised its numbers from the config tables: the unit's initial
- * attributes, plus every upgrade up to its level (health, speed, critical and avoid rates).
+ * attributes (category, attack range, rate and aim time), plus every upgrade up to its level
+ * (health, speed, attack range, critical and avoid rates).
  */
 using UnityEngine;
 
@@ -17,5 +18,11 @@ public static class ArmyAttributeConfigurator2D
         _unit.NormalSpeed = initAttr.speed + upgradeAttr.GetAttrVal(UnitAttrType.MovSpd);
         _unit.CriRate = Mathf.RoundToInt(initAttr.cri + upgradeAttr.GetAttrVal(UnitAttrType.Cri));
         _unit.AvoidRate = initAttr.avoid + upgradeAttr.GetAttrVal(UnitAttrType.Avoid);
+        _unit.Category = initAttr.category;
+        _unit.FixedAtkRange = initAttr.atkDist + upgradeAttr.GetAttrVal(UnitAttrType.AtkRng);
+        // atkFreq is attacks a second (the unit's DPS is damage times atkFreq); the aim time
+        // holds the first shot after a new state.
+        _unit.AttackInterval = 1f / initAttr.atkFreq;
+        _unit.FixedAPT = initAttr.aimDuration;
     }
 }

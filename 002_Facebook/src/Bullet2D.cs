@@ -201,6 +201,6 @@ public class Bullet2D : MonoBehaviour
 				return;
 			}
 		}
-		base.transform.Translate(this.dir * this.speed * Time.deltaTime);
+		base.transform.Translate(this.dir * this.speed * Time.deltaTime, Space.World);
 	}
 }

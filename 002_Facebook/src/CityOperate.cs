@@ -3,6 +3,8 @@ using UnityEngine;
 public class CityOperate : MonoBehaviour
 {
     public UISprite sprite_icon;
+    private MapButton mapButton;
+    private CityOperateType operateType;
     public CityOperate() { }
 
     /// <summary>
@@ -30,9 +32,12 @@ public class CityOperate : MonoBehaviour
                 break;
         }
         sprite_icon.spriteName = spriteName;
+        mapButton = _mapButton;
+        operateType = _operateType;
     }
 
     void OnClick()
     {
+        mapButton.Operate(operateType);
     }
 }

@@ -317,11 +317,11 @@ public class ConstructionPage : MonoBehaviourContext
     }
 
     /// <summary>
-    /// States other than None and Upgrade leave IsUpgrading unchanged.
+    /// States other than Idle and Upgrade leave IsUpgrading unchanged.
     /// </summary>
     void UpdateButtonsState ()
     {
-        if (bindWorkshopState == Workshop.State.None) {
+        if (bindWorkshopState == Workshop.State.Idle) {
             IsUpgrading = false;
             UpdateUpgradeBtnTxt ();
         } else if (bindWorkshopState == Workshop.State.Upgrade) {
@@ -416,7 +416,7 @@ public class ConstructionPage : MonoBehaviourContext
 
         if (pageType == PageType.Detail) {
             Title = MonoSingleton<LanguageManager>.inst.GetText (bindWorkshopType.ToString ());
-        } else if (bindWorkshopState == Workshop.State.None) {
+        } else if (bindWorkshopState == Workshop.State.Idle) {
             if (bindWorkshopLevel < 1) {
                 Title = MonoSingleton<LanguageManager>.inst.GetText ("REPAIR");
             } else {
@@ -497,7 +497,7 @@ public class ConstructionPage : MonoBehaviourContext
     void UpdateLevelText ()
     {
         if (bindWorkshop != null) {
-            if (bindWorkshop.CurState == Workshop.State.None) {
+            if (bindWorkshop.CurState == Workshop.State.Idle) {
                 // Level 0 is a building that needs repair, but it is still displayed as level 1.
                 int _lv = bindWorkshop.Level < 1 ? 1 : bindWorkshop.Level;
                 LevelState = MonoSingleton<LanguageManager>.inst.GetText ("Level") + " " + _lv;
@@ -699,7 +699,7 @@ public class ConstructionPage : MonoBehaviourContext
     /// </summary>
     void UseDiamondUpgradeInstead ()
     {
-        if (bindWorkshop != null && bindWorkshop.CurState == Workshop.State.None) {
+        if (bindWorkshop != null && bindWorkshop.CurState == Workshop.State.Idle) {
             int _goldMng = bindWorkshop.StageData.upgradeNeedGold - Player.Instance.Silver;
             int _ironMng = bindWorkshop.StageData.upgradeNeedIron - Player.Instance.Iron;
             // Only the missing amounts are converted, e.g. 200 gold short and enough iron converts
@@ -714,14 +714,14 @@ public class ConstructionPage : MonoBehaviourContext
     }
 
     /// <summary>
-    /// Leaving the state at None after Upgrade means it finished at once, so the page closes;
+    /// Leaving the state at Idle after Upgrade means it finished at once, so the page closes;
     /// otherwise it stays open to show progress.
     /// </summary>
     void UpgradeBindWorkshop ()
     {
         bindWorkshop.Upgrade ();
         UnitsAudioHelper.PlayeUIClip ("BuildingUpgrade");
-        if (bindWorkshop.CurState == Workshop.State.None) {
+        if (bindWorkshop.CurState == Workshop.State.Idle) {
             MonoSingleton<PageController>.inst.ClickFirstMask ();
         }
     }

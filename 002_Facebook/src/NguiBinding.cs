@@ -37,6 +37,12 @@ public class NguiCommandBinding : NguiBinding
 
         _command = c.FindCommand(Path, this);
     }
+
+    void OnClick()
+    {
+        if (_command != null)
+            _command.DynamicInvoke();
+    }
 }
 
 

@@ -954,6 +954,7 @@ public class PageController : MonoSingleton<PageController>
         // the tween plays, so the page opens on that category.
         TrainingPage view = trainingPop.GetComponent<TrainingPage>();
         view.ShowCategory(_category);
+        MonoSingleton<TempData>.inst.Put("Workshop", (int)_category);
 
         BringInFirstMask();
         trainingPop.Play(true);

@@ -56,6 +56,7 @@ public class PushPackManager : MonoSingleton<PushPackManager>
     private void OnEnterMainMenu()
     {
         if (string.IsNullOrEmpty(pushPackId) || TutorialMgr.Inst.IsWork || PushUnitManager.inst.NeedAutoPop()
+            || PushUnitManager.inst.autoPopped
             || !MonoSingleton<PageController>.Exist())
         {
             return;

@@ -24,6 +24,11 @@ public class PushUnitManager : MonoSingleton<PushUnitManager>
     /// </summary>
     public string pushUnitCode = string.Empty;
 
+    /// <summary>
+    /// True when the offer was shown by itself on the last entry to the main menu.
+    /// </summary>
+    public bool autoPopped;
+
     private double startTime;
     private double endTime;
 
@@ -91,7 +96,8 @@ public class PushUnitManager : MonoSingleton<PushUnitManager>
 
     private void OnEnterMainMenu()
     {
-        if (NeedAutoPop() && MonoSingleton<PageController>.Exist())
+        autoPopped = NeedAutoPop() && MonoSingleton<PageController>.Exist();
+        if (autoPopped)
         {
             MonoSingleton<PageController>.inst.ClickPushUnit(1f);
         }

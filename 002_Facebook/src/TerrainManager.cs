@@ -4,8 +4,8 @@
  * gets as many randomly chosen blocks as its level row says, with the enemy units of those blocks
  * at the row's unit level; the terrain is kept for the mission until its result is in
  * (DeleteTerrainInfo), so a retry meets the same field. PvP uses every block once, without
- * units. The enemy units are placed once the battle scene has loaded; the blocks are dropped when
- * the battle ends. Lives across scenes.
+ * units. The enemy units are placed once the battle scene has loaded, holding their ground (the
+ * AI does not order them); the blocks are dropped when the battle ends. Lives across scenes.
  * <root><levels><level level="1" blocks="2" unitLevel="1"/></levels>
  *       <blocks><block id="1" width="1200"><soldier x="300" y="-100"/><armor x="600" y="-150"/>
  *       <unit x="800" y="-50" code="E1"/></block></blocks></root>
@@ -171,7 +171,11 @@ public class TerrainManager : MonoSingleton<TerrainManager>
         {
             foreach (KeyValuePair<Vector3, string> kv in bean.posUnitDic)
             {
-                OppositeCommander2D.Instance.CreateArmyAtPoint(head + kv.Value, DataUtil.GetVisableZ(kv.Key), levelList[index]);
+                // They hold their ground: the AI's orders are for the waves.
+                foreach (BasicUnit unit in OppositeCommander2D.Instance.CreateArmyAtPoint(head + kv.Value, DataUtil.GetVisableZ(kv.Key), levelList[index]))
+                {
+                    unit.ManualSetted = true;
+                }
                 index++;
             }
         }

@@ -52,7 +52,9 @@ public class UnitLevelManager : MonoBehaviour
     /// </summary>
     public void Load(string _jsonInfo)
     {
-        levelInfos.Clear();
+        // The pages hold on to the infos they show, so a unit keeps its info object over a reload.
+        Dictionary<string, UnitLevelInfo> old = levelInfos;
+        levelInfos = new Dictionary<string, UnitLevelInfo>();
         if (string.IsNullOrEmpty(_jsonInfo))
         {
             return;
@@ -67,7 +69,11 @@ public class UnitLevelManager : MonoBehaviour
             Hashtable infoTable = entry.Value as Hashtable;
             if (infoTable != null)
             {
-                UnitLevelInfo info = new UnitLevelInfo(entry.Key.ToString());
+                UnitLevelInfo info;
+                if (!old.TryGetValue(entry.Key.ToString(), out info))
+                {
+                    info = new UnitLevelInfo(entry.Key.ToString());
+                }
                 info.Load(infoTable);
                 levelInfos[info.UnitCode] = info;
             }

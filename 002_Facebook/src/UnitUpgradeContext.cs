@@ -871,11 +871,11 @@ public class UnitUpgradeContext : MonoBehaviourContext
     }
 
     /// <summary>
-    /// Clears bindUnitCode when a workshop level changes. Nothing shown here rebinds it afterwards.
+    /// A workshop level change may lift the unit's level limit, so the next Update refreshes the page.
     /// </summary>
     private void ForceUpdate()
     {
-        bindUnitCode = null;
+        bindLevel = -1;
     }
 
     /// <summary>

@@ -16,8 +16,6 @@ namespace Game.Tests
             if (Directory.Exists(data)) Directory.Delete(data, true);
             var session = new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..")) }));
             session.Start();
-            AndroidPhone.Shown.Clear();
-            ChartBoostAndroid.Calls.Clear();
             return session;
         }
 
@@ -80,7 +78,6 @@ namespace Game.Tests
         public void AdAsksForTheInterstitialTwoSecondsAfterStartOnlyWhenAdsAreOn()
         {
             var session = Start("ad");
-            TutorialMgr.Inst.SetWork(false);
             Player.Instance.ADShow = false;
             session.Execute("add ADInit");
             session.Execute("add AD");

@@ -1,62 +1,95 @@
-using System.Collections;
 using System.IO;
-using System.Runtime.CompilerServices;
-using Launcher;
+using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    /// A story battle started as the map's scout button starts it, fought through the units' own classes.
+    /// A story battle started from the map's scout button, fought through the units' own classes.
     public class FightTests
     {
-        static Session StartBattle([CallerFilePath] string source = "")
+        /// A new player trains a rifleman, scouts the first city on the map, sees the enemy in the
+        /// preview, attacks and deploys the riflemen from the build bar; they walk up to the hold line.
+        static void ToBattle(Play play)
         {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-fight");
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-            var session = new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..")) }));
-            session.Start();
-            session.Execute("wait 4");
-            // Until Level2's map is built: the persistent commander and the loader the map scene holds,
-            // and a profile with trained riflemen and the open city g1.
-            new GameObject("PlayerCommander2D").AddComponent<PlayerCommander2D>();
-            new GameObject("LoadingUtil").AddComponent<LoadingUtil>();
-            EngineHost.Step();
-            var profile = new Hashtable();
-            profile["userId"] = "u1";
-            profile["userAlias"] = "Tester";
-            profile["country"] = (int)Country.DE;
-            profile["trainingCamp"] = "{\"GE1\":{\"swt\":\"0\",\"stt\":\"0\",\"wc\":\"0\",\"rc\":\"6\"}}";
-            profile["cities"] = "[{\"id\":\"g1\",\"lv\":\"1\",\"active\":\"1\",\"cap\":\"0\",\"capT\":\"0\",\"capSum\":\"0\",\"isOpen\":\"1\",\"gainT\":\"0\"}]";
-            Player.Instance.ImportUserInfoFromHashtable(profile);
-            var scout = new GameObject("g1").AddComponent<ScoutButton>();
-            scout.cityId = "g1";
-            scout.SendMessage("OnClick");
-            session.Execute("wait 5");
-            return session;
+            play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3", "click UI/Main/MainPanel/TrainSoldier", "wait 1",
+                "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1", "click UI/FirstMask/Button", "wait 2",
+                "click UI/Main/MainPanel/PlayButton", "wait 1", "click UI/Main/MapPanel/Map/MapIcons/g1/Scout", "wait 8");
+            string preview = play.Type("screen");
+            Assert.Contains("scene: SingleMission", preview);
+            Assert.Contains("data InGameUI.EnemyName = Enemy Town", preview);
+            Assert.Matches(" B hp [0-9]+/[0-9]+ Idle x ", preview);
+            string battle = play.Type("click FightUI/InGameUI/PreviewPanel/Attack", "wait 3",
+                "click FightUI/InGameUI/BattlePanel/BuildBar/Grid/01_GE1", "wait 20", "screen");
+            Assert.Contains("label FightUI/InGameUI/BattlePanel/BuildBar/Grid/01_GE1/Sum", battle);
+            Assert.Contains("data InGameUI.Time = 05:00", battle);
+            Assert.Contains("GE1 A hp 110/110", battle);
+        }
+
+        static string Profile(Play play)
+        {
+            return File.ReadAllText(Directory.GetFiles(Path.Combine(play.Folder, "server"))[0]);
         }
 
         [Fact]
-        public void BattleFromScoutShowsPreviewDeploysAndEndsWhenTheEnemyReachesOurBase()
+        public void DraggedRiflemenCrossTheEnemyLinesAndTheRewardIsSaved()
         {
-            Session session = StartBattle();
-            string preview = session.Execute("screen");
-            Assert.Contains("scene: SingleMission", preview);
-            Assert.Contains("data InGameUI.EnemyName = Enemy", preview);
-            Assert.Contains(" B hp ", preview);
+            using (var play = new Play("fight-win"))
+            {
+                ToBattle(play);
+                // Each round the view is panned on once the squads are past its middle, and each
+                // squad is dragged a short way forward from where the screen shows it.
+                for (int round = 0; round < 10 && !GlobalStateKeeper.Instance.IsInState(GameState.State_EndGame); round++)
+                {
+                    var leaders = UnitManager2D.Instance.UnitListA.Where(u => u.Index == 0 && u.Health > 0).ToList();
+                    if (leaders.Count > 0 && Camera.main.WorldToScreenPoint(leaders[0].transform.position).x > 480)
+                    {
+                        play.Type("drag 700 600 300 600", "wait 2");
+                    }
+                    foreach (BasicUnit leader in leaders)
+                    {
+                        Vector3 at = Camera.main.WorldToScreenPoint(leader.transform.position);
+                        play.Type(string.Format("drag {0:0} {1:0} {2:0} {1:0}", at.x, at.y, Mathf.Min(at.x + 350, 950)));
+                    }
+                    play.Type("wait 11");
+                }
+                // The reward shows a while after the end, which falls anywhere in the last wait.
+                string end = "";
+                for (int i = 0; i < 10 && !end.Contains("data GameReward.Title"); i++) end = play.Type("wait 1", "screen");
+                Assert.Contains("data GameReward.Title = VICTORY!", end);
+                string reward = play.Type("wait 8", "screen");
+                Assert.Contains("data GameReward.Xp = +40", reward);
+                int gold = int.Parse(Regex.Match(reward, @"data GameReward.Gold = \+([0-9]+)").Groups[1].Value);
+                Assert.True(gold >= 200);
+                string map = play.Type("click FightUI/GameEnd/GameReward/Map", "wait 5", "screen");
+                Assert.Contains("scene: Level2", map);
+                // 1000 at the start, 50 for the rifleman trained, the mission's reward.
+                Assert.Contains("data Main.Player.Silver = " + (950 + gold), map);
+                string profile = Profile(play);
+                Assert.Contains("\"silver\": " + (950 + gold), profile);
+                Assert.Contains("\"exp\": 40", profile);
+                Assert.Contains("\"winOffline\": 1", profile);
+                Assert.Contains("\"cap\": \"1\"", profile);
+            }
+        }
 
-            Assert.StartsWith("clicked", session.Execute("click FightUI/InGameUI/PreviewPanel/Attack"));
-            session.Execute("wait 3");
-            Assert.StartsWith("clicked", session.Execute("click FightUI/InGameUI/BattlePanel/BuildBar/Grid/01_GE1"));
-            session.Execute("wait 1");
-            string battle = session.Execute("screen");
-            Assert.Contains("label FightUI/InGameUI/BattlePanel/BuildBar/Grid/01_GE1/Sum", battle);
-            Assert.Contains("data InGameUI.Time = 04:5", battle);
-            Assert.Contains("GE1 A hp 100/100", battle);
-
-            session.Execute("wait 20");
-            Assert.True(GlobalStateKeeper.Instance.IsInState(GameState.State_EndGame));
-            Assert.Contains(EngineHost.Log, line => line.Contains("Model_Profile:LoseMission"));
+        [Fact]
+        public void RetreatLosesTheBattleAndLeavesTheCityToTheEnemy()
+        {
+            using (var play = new Play("fight-lose"))
+            {
+                ToBattle(play);
+                string end = play.Type("click FightUI/InGameUI/BattlePanel/Retreat", "wait 1",
+                    "click FightUI/InGameUI/ConfirmRetreat/Confirm", "wait 4", "screen");
+                Assert.Contains("data GameReward.Title = DEFEAT!", end);
+                string map = play.Type("wait 8", "click FightUI/GameEnd/GameReward/Map", "wait 5", "screen");
+                Assert.Contains("scene: Level2", map);
+                string profile = Profile(play);
+                Assert.Contains("\"totalGameTimes\": 1", profile);
+                Assert.Contains("\"winOffline\": 0", profile);
+                Assert.DoesNotContain("\"cap\": \"1\"", profile);
+            }
         }
     }
 }

@@ -24,18 +24,9 @@ namespace Launcher
             return pages;
         }
 
-        /// UiKit.Popup with PageTween's inspector field set: PageController plays a popup before its
-        /// first Awake, where PageTween would otherwise find its UIPlayTween.
-        public static GameObject Popup(Transform parent, string name, bool activeAtStart = false)
-        {
-            var popup = UiKit.Popup(parent, name, activeAtStart);
-            popup.GetComponent<PageTween>().playTween = popup.GetComponent<UIPlayTween>();
-            return popup;
-        }
-
         static PageTween MaskPopup(Transform ui, string name, string function)
         {
-            var popup = Popup(ui, name);
+            var popup = UiKit.Popup(ui, name);
             UiKit.Sprite(popup.transform, "Background", "Mask");
             var button = UiKit.Button(popup.transform, "Button");
             var close = button.AddComponent<CloseMyself>();
@@ -47,7 +38,7 @@ namespace Launcher
         /// "AlertPopup": the shared AlertPop context (title, message, buttons) bound by AlertPopLogic.
         public static GameObject AlertPopup(Transform ui)
         {
-            var popup = Popup(ui, "AlertPopup");
+            var popup = UiKit.Popup(ui, "AlertPopup");
             popup.AddComponent<NguiRootContext>();
             popup.AddComponent<AlertPopLogic>().View = popup.GetComponent<NguiRootContext>();
             UiKit.Sprite(popup.transform, "Background", "AlertBackground");
@@ -63,7 +54,7 @@ namespace Launcher
         /// "MessageBox": active (scaled to nothing) so that MessageBox.inst finds it before it is shown.
         public static GameObject MessageBox(Transform ui)
         {
-            var popup = Popup(ui, "MessageBox", true);
+            var popup = UiKit.Popup(ui, "MessageBox", true);
             popup.AddComponent<MessageBox>().MsgLabel = UiKit.Label(popup.transform, "MsgLabel");
             return popup;
         }

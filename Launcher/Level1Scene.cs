@@ -15,7 +15,7 @@ namespace Launcher
             level1.AddComponent<NguiRootContext>();
             level1.AddComponent<global::Level1>().View = level1.GetComponent<NguiRootContext>();
             UiKit.Sprite(level1.transform, "LoadingBar", "LoadingBar");
-            var country = Common.Popup(level1.transform, "CountryPopup");
+            var country = UiKit.Popup(level1.transform, "CountryPopup");
             UiKit.Sprite(country.transform, "Germany", "Germany");
             UiKit.Sprite(country.transform, "Soviet", "Soviet");
             Common.AlertPopup(ui);

@@ -155,7 +155,7 @@ namespace Launcher
             Popup<PushPackPageLogic>(ui, "PushPackDiamondPopup", true);
             var extra = Popup<ExtraRewardLogic>(ui, "ExtraRewardPopup", true);
             extra.View = extra.GetComponent<NguiRootContext>();
-            Common.Popup(ui, "DailyBounsPopup");
+            UiKit.Popup(ui, "DailyBounsPopup");
             var unlock = UiKit.Make("AchievementUnlock", ui);
             unlock.AddComponent<AchievementUnlock>();
             unlock.SetActive(false);
@@ -163,7 +163,7 @@ namespace Launcher
 
         static T Popup<T>(Transform ui, string name, bool withView) where T : Component
         {
-            var popup = Common.Popup(ui, name);
+            var popup = UiKit.Popup(ui, name);
             if (withView) popup.AddComponent<NguiRootContext>();
             return popup.AddComponent<T>();
         }

@@ -1,9 +1,3 @@
-/*
- * Keeps every unit type's training queue, split into queues still training and idle ones, and
- * checks population against the three buildings' caps. Training is paid in silver, the shortfall
- * in diamonds. A repeating refresh moves finished units to ready; changes are sent to the server
- * with UpdateTrainingCamp when the training page asks for it on closing.
- */
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

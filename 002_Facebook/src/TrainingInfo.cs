@@ -1,8 +1,3 @@
-/*
- * One unit type's training queue: how many are waiting, how many are ready, and the server times
- * the queue began waiting and the current unit began training. It saves to and loads from the
- * {swt,stt,wc,rc} table the server keeps, and works out remaining times from the training cost.
- */
 using UnityEngine;
 using System.Collections;
 using System;
@@ -47,15 +42,15 @@ public class TrainingInfo
 		//Json string example:
 		//{"swt":"1416902768","stt":"1416902774","wc":"3","rc":"3"}
 		
-		Hashtable htTrainingInfo = new Hashtable();
+		Hashtable htTrainingInfoBack = new Hashtable();
 		// Times are written with one decimal place, and counts as strings, to match the format
 		// Load parses back.
-		htTrainingInfo["swt"] = startWaitingTime.ToString("F1");
-		htTrainingInfo["stt"] = startTrainingTime.ToString("F1");
-		htTrainingInfo["wc"] = waitCount.ToString();
-		htTrainingInfo["rc"] = readyCount.ToString();
+		htTrainingInfoBack["swt"] = startWaitingTime.ToString("F1");
+		htTrainingInfoBack["stt"] = startTrainingTime.ToString("F1");
+		htTrainingInfoBack["wc"] = waitCount.ToString();
+		htTrainingInfoBack["rc"] = readyCount.ToString();
 		
-		return htTrainingInfo;
+		return htTrainingInfoBack;
 	}
 	
 	public void Load(Hashtable _table)

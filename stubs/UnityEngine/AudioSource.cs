@@ -35,10 +35,5 @@ namespace UnityEngine
         {
             m_Playing = false;
         }
-
-        // Plays on top without touching clip or play state.
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-        }
     }
 }

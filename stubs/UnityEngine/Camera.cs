@@ -110,11 +110,6 @@ namespace UnityEngine
             set { m_Aspect = value; }
         }
 
-        public void ResetAspect()
-        {
-            m_Aspect = -1f;
-        }
-
         // Normalized viewport rect on the screen.
         public Rect rect
         {
@@ -225,12 +220,6 @@ namespace UnityEngine
         {
             Rect pr = pixelRect;
             return new Vector3((position.x - pr.x) / pr.width, (position.y - pr.y) / pr.height, position.z);
-        }
-
-        public Vector3 ViewportToScreenPoint(Vector3 position)
-        {
-            Rect pr = pixelRect;
-            return new Vector3(pr.x + position.x * pr.width, pr.y + position.y * pr.height, position.z);
         }
 
         public Vector3 ScreenToWorldPoint(Vector3 position)

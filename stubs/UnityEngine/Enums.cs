@@ -133,16 +133,9 @@ namespace UnityEngine
         StopAll = 4
     }
 
-    public enum QueueMode
-    {
-        CompleteOthers = 0,
-        PlayNow = 2
-    }
-
     public sealed class SleepTimeout
     {
         public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public enum TextureFormat

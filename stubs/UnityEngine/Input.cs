@@ -10,11 +10,8 @@ namespace UnityEngine
         internal Vector2 delta;
         internal TouchPhase touchPhase;
 
-        public int fingerId { get { return id; } }
         public Vector2 position { get { return pos; } }
-        public Vector2 deltaPosition { get { return delta; } }
         public TouchPhase phase { get { return touchPhase; } }
-        public int tapCount { get { return 1; } }
         public float deltaTime { get { return Time.deltaTime; } }
     }
 

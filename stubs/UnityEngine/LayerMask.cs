@@ -43,20 +43,6 @@ namespace UnityEngine
             return s_Names[layer];
         }
 
-        public static int GetMask(params string[] layerNames)
-        {
-            int mask = 0;
-            foreach (string n in layerNames)
-            {
-                int l = NameToLayer(n);
-                if (l != -1)
-                {
-                    mask |= 1 << l;
-                }
-            }
-            return mask;
-        }
-
         static string[] BuildNames()
         {
             string[] names = new string[32];

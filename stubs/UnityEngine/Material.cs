@@ -91,10 +91,5 @@ namespace UnityEngine
             Vector2 v;
             return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero;
         }
-
-        public bool HasProperty(string propertyName)
-        {
-            return m_Colors.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName);
-        }
     }
 }

@@ -107,11 +107,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            this = TRS(pos, q, s);
-        }
-
         public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
         {
             Matrix4x4 m = identity;
@@ -146,22 +141,6 @@ namespace UnityEngine
             return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
         }
 
-        public void SetColumn(int i, Vector4 v)
-        {
-            this[0, i] = v.x;
-            this[1, i] = v.y;
-            this[2, i] = v.z;
-            this[3, i] = v.w;
-        }
-
-        public void SetRow(int i, Vector4 v)
-        {
-            this[i, 0] = v.x;
-            this[i, 1] = v.y;
-            this[i, 2] = v.z;
-            this[i, 3] = v.w;
-        }
-
         public Vector3 MultiplyPoint(Vector3 v)
         {
             float x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
@@ -173,22 +152,6 @@ namespace UnityEngine
                 w = 1f;
             }
             return new Vector3(x / w, y / w, z / w);
-        }
-
-        public Vector3 MultiplyPoint3x4(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z + m03,
-                m10 * v.x + m11 * v.y + m12 * v.z + m13,
-                m20 * v.x + m21 * v.y + m22 * v.z + m23);
-        }
-
-        public Vector3 MultiplyVector(Vector3 v)
-        {
-            return new Vector3(
-                m00 * v.x + m01 * v.y + m02 * v.z,
-                m10 * v.x + m11 * v.y + m12 * v.z,
-                m20 * v.x + m21 * v.y + m22 * v.z);
         }
 
         public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)

@@ -61,14 +61,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-            float s = (float)Math.Sqrt(Math.Max(0.0, 1.0 - q.w * q.w));
-            axis = s < 1e-4f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             return LookRotation(forward, Vector3.up);
@@ -91,24 +83,6 @@ namespace UnityEngine
             r.Normalize();
             Vector3 u = Vector3.Cross(f, r);
             return FromAxes(r, u, f);
-        }
-
-        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-        {
-            Vector3 a = fromDirection.normalized;
-            Vector3 b = toDirection.normalized;
-            float d = Vector3.Dot(a, b);
-            if (d < -0.999999f)
-            {
-                Vector3 axis = Vector3.Cross(Vector3.right, a);
-                if (axis.sqrMagnitude < 1e-6f)
-                {
-                    axis = Vector3.Cross(Vector3.up, a);
-                }
-                return AngleAxis(180f, axis);
-            }
-            Vector3 c = Vector3.Cross(a, b);
-            return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
         public static float Dot(Quaternion a, Quaternion b)

@@ -24,11 +24,6 @@ namespace UnityEngine
             this = source;
         }
 
-        public static Rect MinMaxRect(float left, float top, float right, float bottom)
-        {
-            return new Rect(left, top, right - left, bottom - top);
-        }
-
         public float x { get { return m_XMin; } set { m_XMin = value; } }
         public float y { get { return m_YMin; } set { m_YMin = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
@@ -96,11 +91,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
         {
             return Contains(new Vector2(point.x, point.y));
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)

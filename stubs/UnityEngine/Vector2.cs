@@ -77,11 +77,6 @@ namespace UnityEngine
             }
         }
 
-        public static float Dot(Vector2 a, Vector2 b)
-        {
-            return a.x * b.x + a.y * b.y;
-        }
-
         public static float Distance(Vector2 a, Vector2 b)
         {
             return (a - b).magnitude;
@@ -90,43 +85,6 @@ namespace UnityEngine
         public static float SqrMagnitude(Vector2 a)
         {
             return a.sqrMagnitude;
-        }
-
-        public static float Angle(Vector2 from, Vector2 to)
-        {
-            return (float)Math.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
-        }
-
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-        }
-
-        public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-        {
-            Vector2 d = target - current;
-            float m = d.magnitude;
-            if (m <= maxDistanceDelta || m == 0f)
-            {
-                return target;
-            }
-            return current + d / m * maxDistanceDelta;
-        }
-
-        public static Vector2 Scale(Vector2 a, Vector2 b)
-        {
-            return new Vector2(a.x * b.x, a.y * b.y);
-        }
-
-        public static Vector2 Min(Vector2 a, Vector2 b)
-        {
-            return new Vector2(Math.Min(a.x, b.x), Math.Min(a.y, b.y));
-        }
-
-        public static Vector2 Max(Vector2 a, Vector2 b)
-        {
-            return new Vector2(Math.Max(a.x, b.x), Math.Max(a.y, b.y));
         }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }

@@ -108,24 +108,9 @@ namespace UnityEngine
             return (a - b).magnitude;
         }
 
-        public static float Magnitude(Vector3 a)
-        {
-            return a.magnitude;
-        }
-
         public static float SqrMagnitude(Vector3 a)
         {
             return a.sqrMagnitude;
-        }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (d < 1e-15f)
-            {
-                return 0f;
-            }
-            return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
@@ -166,25 +151,6 @@ namespace UnityEngine
                 return target;
             }
             return current + d / m * maxDistanceDelta;
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength)
-            {
-                return vector.normalized * maxLength;
-            }
-            return vector;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float s = Dot(onNormal, onNormal);
-            if (s < float.Epsilon)
-            {
-                return zero;
-            }
-            return onNormal * Dot(vector, onNormal) / s;
         }
 
         public static Vector3 Min(Vector3 a, Vector3 b)

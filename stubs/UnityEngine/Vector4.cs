@@ -59,12 +59,6 @@ namespace UnityEngine
         public float sqrMagnitude { get { return x * x + y * y + z * z + w * w; } }
         public float magnitude { get { return (float)Math.Sqrt(sqrMagnitude); } }
 
-        public static Vector4 Lerp(Vector4 a, Vector4 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return a + (b - a) * t;
-        }
-
         public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
         public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
         public static Vector4 operator -(Vector4 a) { return new Vector4(-a.x, -a.y, -a.z, -a.w); }

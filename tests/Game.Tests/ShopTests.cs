@@ -40,7 +40,7 @@ namespace Game.Tests
                 AndroidPhone.QihooPayAnswersPaid = true;
                 try
                 {
-                    string paid = play.Type("click UI/ShopPopup/List/Grid/Pack(Clone)/Buy", "wait 3", "screen");
+                    string paid = play.Type("click ShopPopup.ShopTable[2].Buy", "wait 3", "screen");
                     Assert.Contains("data Main.Player.Gold = 110", paid);
                 }
                 finally

@@ -64,6 +64,14 @@ namespace EZData
                         through.Add(p);
                     owner = p.GetValue();
                 }
+                else if (parts[i].EndsWith("]"))
+                {
+                    // A row of a collection, as the screen lists it: "Table[2]".
+                    int at = parts[i].IndexOf('[');
+                    Collection rows = Plain(owner, parts[i].Substring(0, at)) as Collection;
+                    int row = int.Parse(parts[i].Substring(at + 1, parts[i].Length - at - 2));
+                    owner = rows != null && row < rows.Count ? rows.GetBaseItem(row) : null;
+                }
                 else
                 {
                     owner = Plain(owner, parts[i]);

@@ -250,6 +250,17 @@ namespace Launcher
             point.twinkleSprite = twinkle.AddComponent<TwinkleSprite>();
             point.coverSprite = UiKit.Make("Cover", go.transform).AddComponent<PackedSprite>();
             point.captureSmoke = UiKit.Make("CaptureSmoke", go.transform).AddComponent<PackedSprite>();
+            var area = go.AddComponent<BoxCollider>();
+            area.isTrigger = true;
+            area.size = new Vector3(340f, 120f, 100f);
+            var bar = UiKit.Make("BuildBar", go.transform);
+            point.mbb = bar.AddComponent<MiddleBornBuildBar>();
+            point.mbb.bar = UiKit.Make("Bar", bar.transform).AddComponent<EZGUI.UIProgressBar>();
+            point.mbb.backPs = UiKit.Make("Back", bar.transform).AddComponent<PackedSprite>();
+            var prompt = UiKit.Make("Prompt", go.transform);
+            point.promt = prompt.AddComponent<MiddleBornPrompt>();
+            point.promt.ps = prompt.AddComponent<PackedSprite>();
+            point.promt.text = UiKit.Label(prompt.transform, "Text");
         }
     }
 }

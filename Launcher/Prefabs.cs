@@ -152,6 +152,8 @@ namespace Launcher
         static void Tank<T>(GameObject root) where T : General_Tank_2D
         {
             var anim = Bones(root, "stand", "run", "fire", "destroy");
+            Make("gun01", anim.gameObject);
+            Make("pao", anim.gameObject);
             var unit = root.AddComponent<T>();
             unit._anim = anim;
             unit.myFirePos = Make("FirePos", root).transform;

@@ -102,7 +102,7 @@ public class CommanderDialog : MonoBehaviour
     public void WarnUnlockUnit(string _unitCode)
     {
         LanguageManager lm = MonoSingleton<LanguageManager>.inst;
-        BringIn(lm.GetText("UnlockUnitWarn", lm.GetText(_unitCode)), BringOut, GlobalStateKeeper.Instance.PlayerCountry, false);
+        BringIn(lm.GetText("UnlockUnitWarn", lm.GetText(Player.Instance.UnitHeadCode + _unitCode)), BringOut, GlobalStateKeeper.Instance.PlayerCountry, false);
     }
 
     public void WarnStartBossDialog(string _missionID)

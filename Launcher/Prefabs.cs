@@ -304,7 +304,7 @@ namespace Launcher
         }
     }
 
-    /// The placeholder art of a health bar: its owner's code, side, health and state as text.
+    /// The placeholder art of a health bar: its owner's code, side, health, state and object name as text.
     public class HealthText : MonoBehaviour
     {
         public UILabel label;
@@ -321,7 +321,7 @@ namespace Launcher
             {
                 if (unit != null && unit.HealthBar == bar)
                 {
-                    return unit.UnitCode + " " + side + " hp " + Mathf.CeilToInt(unit.Health) + "/" + Mathf.CeilToInt(unit.MaxHealth) + " " + unit.CurState + " x " + Mathf.RoundToInt(unit.transform.position.x);
+                    return unit.UnitCode + " " + side + " hp " + Mathf.CeilToInt(unit.Health) + "/" + Mathf.CeilToInt(unit.MaxHealth) + " " + unit.CurState + " x " + Mathf.RoundToInt(unit.transform.position.x) + " object " + unit.name;
                 }
             }
             return null;

@@ -57,14 +57,14 @@ namespace Launcher
                     case "tap": return Pointer(Vector(words, 1), Vector(words, 1));
                     case "drag": return Pointer(Vector(words, 1), Vector(words, 3));
                     case "key":
-                        EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+                        foreach (string key in words.Skip(1)) EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
                         EngineHost.Step();
-                        return "key " + words[1];
+                        return "key " + string.Join(" ", words.Skip(1));
                     case "type": return Type(words[1], words.Count > 2 ? words[2] : string.Empty);
                     case "wait":
                         EngineHost.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                         return "time " + Time.time.ToString("0.0");
-                    case "add": return Add(words[1], words.Count > 2 ? words[2] : null);
+                    case "add": return Add(words);
                     case "quit":
                         Ended = true;
                         return "bye";
@@ -73,7 +73,7 @@ namespace Launcher
             }
             catch (Exception e)
             {
-                return "error: " + e.Message;
+                return "error: " + (e.InnerException ?? e).Message;
             }
         }
 
@@ -133,14 +133,63 @@ namespace Launcher
             return result;
         }
 
-        string Add(string className, string path)
+        /// `add Class [PATH] [FIELD=VALUE ...] [ITEM ...]`: the component goes on the object at PATH (made
+        /// with its parents when missing); then, as the editor's inspector and context menu do before
+        /// play, each FIELD takes its VALUE (a path for an object or component field, commas for an
+        /// array) and each ITEM of the class's context menu runs.
+        string Add(List<string> words)
         {
-            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null);
+            string className = words[1];
+            // The game's classes by name, the engine's and the packages' (namespaced) by their short name too.
+            var type = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(className)).FirstOrDefault(t => t != null)
+                ?? typeof(Player).Assembly.GetTypes().Concat(typeof(Component).Assembly.GetTypes())
+                    .FirstOrDefault(t => t.Name == className && typeof(Component).IsAssignableFrom(t));
             if (type == null) return "no class " + className;
-            var go = path != null ? (GameObject.Find(path) ?? new GameObject(path)) : new GameObject(className);
-            go.AddComponent(type);
+            var go = words.Count > 2 ? Place(words[2]) : new GameObject(className);
+            Component component = go.AddComponent(type);
+            foreach (string word in words.Skip(3))
+            {
+                int eq = word.IndexOf('=');
+                if (eq < 0)
+                {
+                    type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+                        .First(m => m.GetCustomAttributes(typeof(ContextMenu), true).Cast<ContextMenu>().Any(c => c.menuItem == word))
+                        .Invoke(component, null);
+                    continue;
+                }
+                FieldInfo field = null;
+                for (Type t = type; field == null; t = t.BaseType)
+                    field = t.GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                field.SetValue(component, Value(field.FieldType, word.Substring(eq + 1)));
+            }
             EngineHost.Step();
-            return "added " + className + " to " + go.name;
+            return "added " + className + " to " + View.PathOf(go.transform);
+        }
+
+        static GameObject Place(string path)
+        {
+            GameObject go = GameObject.Find(path);
+            if (go != null) return go;
+            int slash = path.LastIndexOf('/');
+            go = new GameObject(path.Substring(slash + 1));
+            if (slash > 0) go.transform.parent = Place(path.Substring(0, slash)).transform;
+            return go;
+        }
+
+        static object Value(Type type, string text)
+        {
+            if (type.IsArray) return ToArray(type.GetElementType(), text.Split(',').Select(part => Value(type.GetElementType(), part)).ToArray());
+            if (type == typeof(GameObject)) return GameObject.Find(text);
+            if (typeof(Component).IsAssignableFrom(type)) return GameObject.Find(text).GetComponentInChildren(type);
+            if (type.IsEnum) return Enum.Parse(type, text, true);
+            return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static Array ToArray(Type element, object[] values)
+        {
+            Array array = Array.CreateInstance(element, values.Length);
+            Array.Copy(values, array, values.Length);
+            return array;
         }
     }
 }

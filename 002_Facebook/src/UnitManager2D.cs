@@ -254,6 +254,13 @@ public class UnitManager2D : MonoBehaviour
 		}
 		
 		this.RunSearchCycle();
+		this.TestChangeUnitUpdate();
+		this.TestMakeExplosionUpdate();
+		this.TestGameEndUpdate();
+		this.TestCreateMineUpdate();
+		this.TestGetOriginalArmy();
+		this.TestFortBlast();
+		this.TestRequest();
 	}
 	
 	#region 单例

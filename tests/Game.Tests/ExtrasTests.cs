@@ -111,5 +111,34 @@ namespace Game.Tests
                 PhotonNetwork.offlineMode = false;
             }
         }
+
+        [Fact]
+        public void RecordPNGSavesAPictureOfEachFilledUnitNamedByItsCode()
+        {
+            var session = Start("record");
+            string dir = Path.Combine(Path.GetTempPath(), "game-tests-extras-record", "pictures") + "/";
+            Directory.CreateDirectory(dir + "DE");
+            session.Execute("add Camera Recorder");
+            session.Execute("add BoneAnimation Recorder/DE/GE1_Rifleman");
+            session.Execute("add BoneAnimation Recorder/DE/GE2_Gunner");
+            session.Execute("add RecordPNG Recorder dirPrefix=" + dir + " FillingDE");
+            session.Execute("wait 3");
+            Assert.Equal(new[] { "GE1.png", "GE2.png" }, Directory.GetFiles(dir + "DE").Select(Path.GetFileName).OrderBy(n => n));
+            byte[] png = File.ReadAllBytes(dir + "DE/GE2.png");
+            Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
+        }
+
+        [Fact]
+        public void ServerTestSendsItsRequestsAndLogsTheServersDecryptedAnswers()
+        {
+            using (var play = new Play("server-test"))
+            {
+                play.Run("wait 2");
+                int before = ServerTest.count, logged = EngineHost.Log.Count;
+                play.Type("add ServerTest Load indexMax=20", "wait 3");
+                Assert.Equal(20, ServerTest.count - before);
+                Assert.Equal(20, EngineHost.Log.Skip(logged).Count(l => l.Contains("\"params\":[\"-32010\",\"NewUser\"]")));
+            }
+        }
     }
 }

@@ -91,5 +91,38 @@ namespace Game.Tests
                 Assert.DoesNotContain("\"cap\": \"1\"", profile);
             }
         }
+
+        [Fact]
+        public void DevKeysDoubleTheHealthAtTheMouseAndShiftWWins()
+        {
+            using (var play = new Play("fight-keys"))
+            {
+                ToBattle(play);
+                Vector3 at = Camera.main.WorldToScreenPoint(UnitManager2D.Instance.UnitListA[0].transform.position);
+                string doubled = play.Type(string.Format("tap {0:0} {1:0}", at.x, at.y), "key H", "screen");
+                Assert.Single(Regex.Matches(doubled, "GE1 A hp 220/110"));
+                string end = play.Type("key LeftShift W", "wait 5", "screen");
+                Assert.Contains("data GameReward.Title = VICTORY!", end);
+            }
+        }
+
+        [Fact]
+        public void TestControlAnimPlaysTheClipOfEachKeyOnARifleman()
+        {
+            using (var play = new Play("fight-anim"))
+            {
+                ToBattle(play);
+                BasicUnit rifleman = UnitManager2D.Instance.UnitListA[0];
+                play.Type("add TestControlAnim Anim boneAnim=" + rifleman.name, "key Alpha2");
+                var bones = rifleman.GetComponentInChildren<SmoothMoves.BoneAnimation>();
+                Assert.True(bones.IsPlaying("fire"));
+                play.Type("key Alpha1");
+                Assert.True(bones.IsPlaying("stand2"));
+                play.Type("wait 1.1");
+                Assert.True(bones.IsPlaying("stand1"));
+                play.Type("key Alpha3");
+                Assert.False(bones.isPlaying);
+            }
+        }
     }
 }

@@ -135,7 +135,7 @@ namespace Launcher
 
         /// `add Class [PATH] [FIELD=VALUE ...] [ITEM ...]`: the component goes on the object at PATH (made
         /// with its parents when missing); then, as the editor's inspector and context menu do before
-        /// play, each FIELD takes its VALUE (a path for an object or component field, commas for an
+        /// play, each FIELD takes its VALUE (an object's path for a component field, commas for an
         /// array) and each ITEM of the class's context menu runs.
         string Add(List<string> words)
         {
@@ -157,9 +157,7 @@ namespace Launcher
                         .Invoke(component, null);
                     continue;
                 }
-                FieldInfo field = null;
-                for (Type t = type; field == null; t = t.BaseType)
-                    field = t.GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                FieldInfo field = type.GetField(word.Substring(0, eq), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
                 field.SetValue(component, Value(field.FieldType, word.Substring(eq + 1)));
             }
             EngineHost.Step();
@@ -178,18 +176,16 @@ namespace Launcher
 
         static object Value(Type type, string text)
         {
-            if (type.IsArray) return ToArray(type.GetElementType(), text.Split(',').Select(part => Value(type.GetElementType(), part)).ToArray());
-            if (type == typeof(GameObject)) return GameObject.Find(text);
+            if (type.IsArray)
+            {
+                string[] parts = text.Split(',');
+                Array array = Array.CreateInstance(type.GetElementType(), parts.Length);
+                for (int i = 0; i < parts.Length; i++) array.SetValue(Value(type.GetElementType(), parts[i]), i);
+                return array;
+            }
             if (typeof(Component).IsAssignableFrom(type)) return GameObject.Find(text).GetComponentInChildren(type);
             if (type.IsEnum) return Enum.Parse(type, text, true);
             return Convert.ChangeType(text, type, System.Globalization.CultureInfo.InvariantCulture);
-        }
-
-        static Array ToArray(Type element, object[] values)
-        {
-            Array array = Array.CreateInstance(element, values.Length);
-            Array.Copy(values, array, values.Length);
-            return array;
         }
     }
 }

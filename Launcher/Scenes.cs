@@ -16,6 +16,7 @@ namespace Launcher
             EngineHost.RegisterScene("Level1", Level1Scene.Build);
             EngineHost.RegisterScene("Level2", Level2Scene.Build);
             EngineHost.RegisterScene("Level3", Level3Scene.Build);
+            EngineHost.RegisterScene("Restart", () => Application.LoadLevel("Level0"));
             FightScene.Register();
             EngineHost.RegisterResource("Keys", () => new Keys { fileKey = s.Settings.FileKey });
             foreach (string file in Directory.GetFiles(Path.Combine(s.Settings.Content, "002_Facebook", "Config")))

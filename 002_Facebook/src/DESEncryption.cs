@@ -1,7 +1,8 @@
 /*
  * DES cipher of the server calls and the downloaded bundles: CBC with PKCS7 padding, the key and
  * the IV both the first 8 bytes of the UTF-8 key (padded with zeros). Text goes in as UTF-8 and
- * comes out as Base64, so it can travel in a form field.
+ * comes out as Base64, so it can travel in a form field. Text that can't be deciphered (another key,
+ * or not Base64) gives nothing to read: null.
  */
 using System;
 using System.IO;
@@ -18,8 +19,14 @@ public class DESEncryption : Encryption
 
     public override string Decrypt(string text, string key)
     {
-        byte[] data = Convert.FromBase64String(text);
-        return Encoding.UTF8.GetString(Transform(data, key, false));
+        try
+        {
+            return Encoding.UTF8.GetString(Transform(Convert.FromBase64String(text), key, false));
+        }
+        catch (Exception e) when (e is FormatException || e is CryptographicException)
+        {
+            return null;
+        }
     }
 
     public override byte[] Decrypt(byte[] data, string key)

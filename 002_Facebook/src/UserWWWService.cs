@@ -83,7 +83,6 @@ public class UserWWWService : MonoSingleton<UserWWWService>
     {
         data = encryption.Decrypt(data, GameController.Instance.Config.key);
         MyDebug.Debug.Log(data);
-        jsonRPCRunCount++;
         var dic = Json.Deserialize(data) as Dictionary<string, object>;
         if (dic != null)
         {
@@ -100,6 +99,7 @@ public class UserWWWService : MonoSingleton<UserWWWService>
                 }
                 else
                 {
+                    jsonRPCRunCount++;
                     m.Invoke(client, new object[] {paramsObj});
                 }
             }

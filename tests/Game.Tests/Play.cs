@@ -28,9 +28,9 @@ namespace Game.Tests
         }
 
         /// The server's players (one JSON file each) are kept over a stop and a start.
-        public void StartServer()
+        public void StartServer(string key = "test-rpc-key")
         {
-            server = GameServer.Server.Start(Port, PhotonPort, Path.Combine(Folder, "server"), Content, "test-rpc-key", "test-file-key");
+            server = GameServer.Server.Start(Port, PhotonPort, Path.Combine(Folder, "server"), Content, key, "test-file-key");
         }
 
         public void StopServer()

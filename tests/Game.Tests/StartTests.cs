@@ -42,5 +42,22 @@ namespace Game.Tests
                 Assert.Contains("data AlertPopup.TitleText = ERROR", alert);
             }
         }
+
+        [Fact]
+        public void AReplyThatCantBeReadShowsTheAlertAndLaterCallsGoOn()
+        {
+            using (var play = new Play("start-other-key"))
+            {
+                play.StopServer();
+                play.StartServer("other-key");
+                string alert = play.Run("wait 3", "screen");
+                Assert.Contains("data AlertPopup.TitleText = ERROR", alert);
+                Assert.Contains("data AlertPopup.MsgText = -32600", alert);
+                play.StopServer();
+                play.StartServer();
+                string country = play.Type("click UI/AlertPopup/Button", "wait 3", "screen");
+                Assert.Contains("sprite UI/Level1/CountryPopup/Germany", country);
+            }
+        }
     }
 }

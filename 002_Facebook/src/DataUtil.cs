@@ -76,13 +76,12 @@ public class DataUtil
 
 	public static string GetCountryHeadCode(Country _country)
 	{
-		switch (_country)
+		return _country switch
 		{
-		case Country.DE:
-			return "G";
-		default:
-			return "R";
-		}
+			Country.DE => "G", 
+			Country.USSR => "R", 
+			_ => "R", 
+		};
 	}
 
 	public static Country AutoConfigEnemyCountry(Country _localCountry)

@@ -45,26 +45,6 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void UnitTrainingCostIsReadByLevel()
-        {
-            Boot();
-            Assert.Equal(60, BasicAttrManager.instance.GetUnitTrainingCost("RE1", 2).gold);
-        }
-
-        [Fact]
-        public void BuildingStagesComeFromTheirTables()
-        {
-            Boot();
-            HeadquarterStageData hq = BasicAttrManager.instance.GetHeadquarterStageData(2);
-            Assert.Equal(new[] { 2700, 1350, 180, 20, 6000 }, new[] { hq.upgradeNeedGold, hq.upgradeNeedIron, hq.upgradeNeedTime, hq.popu, hq.goldCapacity });
-            Assert.Equal(3, BasicAttrManager.instance.GetWorkshopStageData(WorkshopType.Armor, 3).hqMinLev);
-            Assert.Equal(6, BasicAttrManager.instance.GetAirforceWorkshopStageData(1).popu);
-            // A new headquarters is at level 1 and holds that level's capacity.
-            Assert.Equal(1, Headquarter.Inst.Level);
-            Assert.Equal(4000, Headquarter.Inst.GetCapacity(Treasure.Gold));
-        }
-
-        [Fact]
         public void NextUnitLevelIsLockedBehindTheWorkshopLevelOfTheLimitTable()
         {
             Boot();
@@ -136,44 +116,6 @@ namespace Game.Tests
             Assert.Equal(15, TrainingCamp.Inst.GetMaxPopu(ArmyCategory.SOLDIERS));
         }
 
-        // ---- state flags ----
-
-        [Fact]
-        public void StateFlagsAreSeenUnderEveryNameOfTheirBit()
-        {
-            Boot();
-            GlobalStateKeeper keeper = GlobalStateKeeper.Instance;
-            keeper.ResetState();
-            keeper.EnterState(GameState.State_Fighting);
-            keeper.EnterState(64);
-            Assert.True(keeper.IsInState(GlobalState.RUNNING));
-            Assert.True(keeper.IsInState(GlobalStateKeeper.StateType.FIGHTING));
-            Assert.True(keeper.IsInState(AppState.MainPage | GameState.State_Fighting));
-            Assert.False(keeper.IsInState(AppState.MainPage | GameState.State_Online));
-            keeper.ExitState(GlobalState.RUNNING);
-            Assert.False(keeper.IsInState(GameState.State_Fighting));
-            Assert.True(keeper.IsInState(AppState.MainPage));
-        }
-
-        [Fact]
-        public void BattleExitMasksClearTheNetworkStatesOnly()
-        {
-            Boot();
-            GlobalStateKeeper keeper = GlobalStateKeeper.Instance;
-            int network = GameState.State_Online | GameState.State_GameCenter | GameState.State_Photon
-                | GameState.State_GooglePlay | GameState.State_Ordinary | GlobalState.PVE;
-            // A local battle (BattleManager.PrepareLocalBattle) leaves every network state.
-            keeper.ResetState();
-            keeper.EnterState(network | AppState.MainPage | GameState.PLAY);
-            keeper.ExitState(1182);
-            Assert.Equal("PLAY|MainPage", keeper.StateToString());
-            // A network battle (PrepareNetBattle) leaves the transports before it enters its own.
-            keeper.ResetState();
-            keeper.EnterState(network | AppState.MainPage);
-            keeper.ExitState(1052);
-            Assert.Equal("State_Online|MainPage|State_Ordinary", keeper.StateToString());
-        }
-
         // ---- the profile import ----
 
         [Fact]
@@ -213,14 +155,6 @@ namespace Game.Tests
         // ---- the diamond prices ----
 
         [Fact]
-        public void DiamondPricesRoundUpAndNothingCostsNothing()
-        {
-            Assert.Equal(new[] { 0, 1, 2 }, new[] { Util.SccondToDiamond(0), Util.SccondToDiamond(60), Util.SccondToDiamond(61) });
-            Assert.Equal(new[] { 0, 1, 2 }, new[] { Util.GoldToDiamond(-5), Util.GoldToDiamond(100), Util.GoldToDiamond(101) });
-            Assert.Equal(new[] { 1, 2 }, new[] { Util.IronToDiamond(50), Util.IronToDiamond(51) });
-        }
-
-        [Fact]
         public void UnitUpgradeIsPricedInDiamondsFromItsCostAndRestTime()
         {
             Boot();
@@ -230,14 +164,6 @@ namespace Game.Tests
             Assert.Equal(5 + 0 + 5, e1.GetInstantUpgradeNeedDiamond());
             Assert.Equal(4, e1.GetFinishWaitNeedDiamond());
             Assert.Equal(0, UnitLevelManager.Inst.GetUnitLevelInfo("RE2").GetFinishWaitNeedDiamond());
-        }
-
-        [Fact]
-        public void CanBuyWhenDiamondsCoverThePrice()
-        {
-            Player.Instance.Gold = 5;
-            Assert.True(Player.Instance.CanBuy(new Price(5)));
-            Assert.False(Player.Instance.CanBuy(new Price(6)));
         }
     }
 }

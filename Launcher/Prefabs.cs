@@ -56,11 +56,7 @@ namespace Launcher
             EngineHost.RegisterResource("Prefab/Tutorial/DrawPathLineAnim", () => Make("DrawPathLineAnim"));
             EngineHost.RegisterResource("Prefab/Audio/BattleMusic", () => Make("BattleMusic").AddComponent<AudioSource>().gameObject);
             EngineHost.RegisterResource("Material/PathLine", () => new Material(Shader.Find("Particles/Additive")) { name = "PathLine" });
-            foreach (string name in new[] { "Environment_City", "Environment_Country", "Environment_Forest", "Environment_Mountain" })
-            {
-                string n = name;
-                EngineHost.RegisterResource("Prefab/BattleEnvironment/" + n, () => Environment(n));
-            }
+            EngineHost.RegisterResource("Prefab/BattleEnvironment/Environment_Country", Environment);
         }
 
         static GameObject Make(string name, GameObject parent = null)
@@ -296,9 +292,9 @@ namespace Launcher
             return root;
         }
 
-        static GameObject Environment(string name)
+        static GameObject Environment()
         {
-            var root = Make(name);
+            var root = Make("Environment_Country");
             Make("Ground_BG", root).AddComponent<EZGUI.SimpleSprite>();
             return root;
         }

@@ -152,10 +152,14 @@ namespace Launcher
             var rewardLogic = reward.AddComponent<GameRewardUI>();
             rewardLogic.View = reward.GetComponent<NguiRootContext>();
             rewardLogic.uiPlayTween = reward.GetComponent<UIPlayTween>();
-            var lost = UiKit.Make("LostUnit", reward.transform);
-            lost.AddComponent<CasualtiesUnit>();
-            lost.SetActive(false);
-            rewardLogic.lostUnitPrefab = lost;
+            // The casualty cell the grid copies: blank until Init fills a copy; the sun marks a push unit.
+            var lost = UiKit.Make("LostUnit", reward.transform).AddComponent<CasualtiesUnit>();
+            lost.spr_army = UiKit.Sprite(lost.transform, "Army");
+            lost.lb_count = UiKit.Label(lost.transform, "Count");
+            lost.lb_level = UiKit.Label(lost.transform, "Level");
+            lost.sun = UiKit.Sprite(lost.transform, "Sun", "Sun").gameObject;
+            lost.sun.SetActive(false);
+            rewardLogic.lostUnitPrefab = lost.gameObject;
             rewardLogic.lostGrid = UiKit.Add<UIGrid>("LostGrid", reward.transform);
             rewardLogic.infoGrid = UiKit.Add<UIGrid>("InfoGrid", reward.transform);
             rewardLogic.vsPointInfo = UiKit.Make("VsPoint", rewardLogic.infoGrid.transform);

@@ -112,6 +112,11 @@ namespace Launcher
                     operate.gameObject.SetActive(false);
                     button.operates[i] = operate;
                 }
+                // The star ScoutBtnManager shows and plays on a captured city or an upgraded workshop.
+                var star = UiKit.Make("StarAnim", icon.transform);
+                star.AddComponent<Animation>();
+                UiKit.Sprite(star.transform, "Star", "Star");
+                star.SetActive(false);
                 if (id.Length > 1 && char.IsDigit(id[1]))
                 {
                     button.scout = UiKit.Button(icon.transform, "Scout");

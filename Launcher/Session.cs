@@ -56,6 +56,7 @@ namespace Launcher
                     case "click": return Click(words[1]);
                     case "tap": return Pointer(Vector(words, 1), Vector(words, 1));
                     case "drag": return Pointer(Vector(words, 1), Vector(words, 3));
+                    case "swipe2": return TwoFingers(Vector(words, 1), Vector(words, 3));
                     case "key":
                         foreach (string key in words.Skip(1)) EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
                         EngineHost.Step();
@@ -117,6 +118,21 @@ namespace Launcher
             EngineHost.SetMouse(to, false);
             EngineHost.Step();
             return "pointer up at " + to.x + " " + to.y;
+        }
+
+        /// Two fingers, one 20 px above and one below the point, moved together from `from` to `to`.
+        string TwoFingers(Vector3 from, Vector3 to)
+        {
+            var apart = new Vector2(0f, 20f);
+            for (int i = 0; i <= 5; i++)
+            {
+                Vector2 at = Vector3.Lerp(from, to, i / 5f);
+                EngineHost.SetTouches(at - apart, at + apart);
+                EngineHost.Step();
+            }
+            EngineHost.SetTouches();
+            EngineHost.Step();
+            return "fingers up at " + to.x + " " + to.y;
         }
 
         string Click(string target)

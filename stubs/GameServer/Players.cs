@@ -545,7 +545,7 @@ namespace GameServer
             string missionId = Str(req["missionId"]) ?? "";
             JsonObject city = City(p, missionId);
             Add(p, "killOffline", Killed(req, null));
-            Add(p, "deathOffline", Lost(req));
+            Add(p, "deathOffline", Lost(p, req));
             Add(p, "totalGameTimes", 1);
             Add(p, "gamePlayTime", Int(req["fightTime"]));
             JsonObject result = new JsonObject();
@@ -611,7 +611,7 @@ namespace GameServer
             int vsPoint = won ? 20 : outcome == "Lose" ? -Math.Min(10, before) : 0;
             Add(p, "rankCredit", vsPoint);
             Add(p, "killOnline", Killed(req, null));
-            Add(p, "deathOnline", Lost(req));
+            Add(p, "deathOnline", Lost(p, req));
             Add(p, "killSoldierOnline", Killed(req, "soldier"));
             Add(p, "killTankOnline", Killed(req, "armor"));
             Add(p, "killStrongholdOnline", Int(req["killStronghold"]));
@@ -643,9 +643,16 @@ namespace GameServer
             return cityId.StartsWith("i") ? 1 : cityId.StartsWith("b") ? 2 : 0;
         }
 
-        static int Lost(JsonObject req)
+        // The units lost in a battle leave the player's trained ones (the camp's ready count); returns how many.
+        static int Lost(JsonObject p, JsonObject req)
         {
-            return ((JsonObject)req["lost"] ?? new JsonObject()).Sum(kv => Int(kv.Value));
+            JsonObject lost = (JsonObject)req["lost"] ?? new JsonObject();
+            foreach (KeyValuePair<string, JsonNode> kv in lost)
+            {
+                JsonNode unit = p["trainingCamp"][kv.Key];
+                if (unit != null) unit["rc"] = Math.Max(0, Int(unit["rc"]) - Int(kv.Value)).ToString();
+            }
+            return lost.Sum(kv => Int(kv.Value));
         }
 
         // Units killed, all or of one UnitInitAttr category.

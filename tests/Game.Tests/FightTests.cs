@@ -27,6 +27,16 @@ namespace Game.Tests
             Assert.Contains("GE1 A hp 110/110", battle);
         }
 
+        /// Taps each unit where the screen shows it and destroys it with the dev key K.
+        static void Kill(Play play, System.Collections.Generic.IEnumerable<BasicUnit> units)
+        {
+            foreach (BasicUnit unit in units.ToList())
+            {
+                Vector3 at = Camera.main.WorldToScreenPoint(unit.transform.position);
+                play.Type(string.Format("tap {0:0} {1:0}", at.x, at.y), "key K", "wait 0.5");
+            }
+        }
+
         static string Profile(Play play)
         {
             return File.ReadAllText(Directory.GetFiles(Path.Combine(play.Folder, "server"))[0]);
@@ -89,6 +99,36 @@ namespace Game.Tests
                 Assert.Contains("\"totalGameTimes\": 1", profile);
                 Assert.Contains("\"winOffline\": 0", profile);
                 Assert.DoesNotContain("\"cap\": \"1\"", profile);
+            }
+        }
+
+        [Fact]
+        public void ASquadLostInAWinIsListedOnTheRewardPage()
+        {
+            using (var play = new Play("fight-casualties"))
+            {
+                ToBattle(play);
+                BasicUnit first = UnitManager2D.Instance.UnitListA[0];
+                Kill(play, UnitManager2D.Instance.UnitListA.Where(u => u.GroupID == first.GroupID));
+                string end = play.Type("key LeftShift W", "wait 5", "screen");
+                Assert.Contains("data GameReward.Title = VICTORY!", end);
+                Assert.Contains("label FightUI/GameEnd/GameReward/LostGrid/GE1/Count: 1", end);
+                Assert.Contains("sprite FightUI/GameEnd/GameReward/LostGrid/GE1/Army: GE1", end);
+            }
+        }
+
+        [Fact]
+        public void SquadsLostInADefeatLeaveTheArmy()
+        {
+            using (var play = new Play("fight-losses"))
+            {
+                ToBattle(play);
+                Kill(play, UnitManager2D.Instance.UnitListA);
+                string end = play.Type("wait 8", "screen");
+                Assert.Contains("data GameReward.Title = DEFEAT!", end);
+                string map = play.Type("click FightUI/GameEnd/GameReward/Map", "wait 5", "screen");
+                Assert.Contains("scene: Level2", map);
+                Assert.Contains("data Main.MainPage.UnitCount = 0", map);
             }
         }
 

@@ -60,11 +60,15 @@ namespace Launcher
                         foreach (string key in words.Skip(1)) EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), key, true));
                         EngineHost.Step();
                         return "key " + string.Join(" ", words.Skip(1));
-                    case "type": return Type(words[1], words.Count > 2 ? words[2] : string.Empty);
+                    case "type": return Type(words[1], words.Count > 2 ? words[2].TrimStart('"') : string.Empty);
                     case "wait":
                         EngineHost.Run(float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture));
                         return "time " + Time.time.ToString("0.0");
                     case "add": return Add(words);
+                    case "pause":
+                    case "resume":
+                        EngineHost.Pause(words[0] == "pause");
+                        return words[0] + "d";
                     case "quit":
                         Ended = true;
                         return "bye";

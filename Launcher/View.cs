@@ -16,7 +16,7 @@ namespace Launcher
             sb.AppendLine("scene: " + Application.loadedLevelName + "  time: " + Time.time.ToString("0.0"));
             foreach (UILabel label in Active<UILabel>())
             {
-                if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("label " + PathOf(label.transform) + ": " + label.text);
+                if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("label " + PathOf(label.transform) + ": " + label.text + Playing(label.transform.parent));
             }
             foreach (UISprite sprite in Active<UISprite>())
             {
@@ -29,6 +29,10 @@ namespace Launcher
                 {
                     sb.AppendLine("data " + root.name + "." + pair.Key + " = " + pair.Value);
                 }
+            }
+            foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType(typeof(AudioSource)))
+            {
+                if (source.isPlaying) sb.AppendLine("audio " + PathOf(source.transform) + ": " + source.clip.name);
             }
             foreach (string line in GUIRecorder.Lines) sb.AppendLine("gui " + line);
             foreach (PhoneDialog dialog in AndroidPhone.Shown.Where(d => d.Open)) sb.AppendLine("phone " + dialog);
@@ -50,7 +54,7 @@ namespace Launcher
                     AndroidPhone.AnswerAlert(Array.IndexOf(dialog.Buttons, text));
                     return "answered " + text;
                 }
-                GUIRecorder.PressButton(text);
+                if (!GUIRecorder.PressButton(text)) return "no button " + text;
                 EngineHost.Step();
                 return "pressed " + text;
             }
@@ -98,6 +102,17 @@ namespace Launcher
             if (label == null) return "nothing at " + path;
             label.text = text;
             return "typed " + text;
+        }
+
+        /// A unit's health bar: " playing CLIP", the bone-animation clip its unit plays.
+        static string Playing(Transform bar)
+        {
+            HealthBar2D healthBar = bar != null ? bar.GetComponent<HealthBar2D>() : null;
+            if (healthBar == null || UnitManager2D.Instance == null) return string.Empty;
+            BasicUnit unit = UnitManager2D.Instance.UnitListA.Concat(UnitManager2D.Instance.UnitListB).FirstOrDefault(u => u != null && u.HealthBar == healthBar);
+            SmoothMoves.BoneAnimation anim = unit != null ? unit.GetComponentInChildren<SmoothMoves.BoneAnimation>() : null;
+            SmoothMoves.AnimationStateSM state = anim != null ? anim.Cast<SmoothMoves.AnimationStateSM>().FirstOrDefault(s => s.enabled) : null;
+            return state != null ? " playing " + state.name : string.Empty;
         }
 
         static IEnumerable<T> Active<T>() where T : Component

@@ -79,7 +79,7 @@ public class IAPManagerQihoo : MonoSingleton<IAPManagerQihoo>, IIAP
 			yield break;
 	    }
 		
-	    price = (float.Parse(price)*100).ToString()+"";
+	    price = Mathf.RoundToInt(float.Parse(price)*100).ToString()+"";
 		
 		Hashtable appExtSet = new System.Collections.Hashtable();
 		appExtSet.Add("userId", Player.Instance.UserId);

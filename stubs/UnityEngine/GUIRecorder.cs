@@ -6,7 +6,8 @@ namespace UnityEngine
     public static class GUIRecorder
     {
         static List<string> s_Lines = new List<string>();
-        static readonly List<string> s_Pressed = new List<string>();
+        static List<string> s_Pressed = new List<string>();
+        static List<string> s_Pressing = new List<string>();
 
         // What the last OnGUI pass drew, in order (complete once the frame has run).
         public static List<string> Lines
@@ -18,12 +19,17 @@ namespace UnityEngine
         public static void BeginFrame()
         {
             s_Lines = new List<string>();
+            s_Pressing = s_Pressed;
+            s_Pressed = new List<string>();
         }
 
-        // The next Button(text) drawn returns true, once.
-        public static void PressButton(string text)
+        // A button the last pass drew: drawn in the next pass, it returns true, once; false (and
+        // nothing pressed) for a button not shown.
+        public static bool PressButton(string text)
         {
+            if (!s_Lines.Contains("[" + text + "]")) return false;
             s_Pressed.Add(text);
+            return true;
         }
 
         internal static void Label(string text)
@@ -34,7 +40,7 @@ namespace UnityEngine
         internal static bool Button(string text)
         {
             s_Lines.Add("[" + text + "]");
-            return s_Pressed.Remove(text);
+            return s_Pressing.Remove(text);
         }
     }
 }

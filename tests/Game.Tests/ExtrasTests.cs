@@ -67,10 +67,10 @@ namespace Game.Tests
         {
             var session = Start("notify");
             session.Execute("add LocalNotificationManager");
-            EngineHost.Pause(true);
+            session.Execute("pause");
             int id = PlayerPrefs.GetInt("NotificationId");
             Assert.Equal(172800L, AndroidPhone.Notifications[id].SecondsFromNow);
-            EngineHost.Pause(false);
+            session.Execute("resume");
             Assert.False(AndroidPhone.Notifications.ContainsKey(id));
         }
 
@@ -88,7 +88,7 @@ namespace Game.Tests
             session.Execute("wait 1.5");
             Assert.Equal(3, ChartBoostAndroid.Calls.Count);
             session.Execute("wait 1");
-            Assert.Equal(new[] { "init", "onStart", "cacheInterstitial", "hasCachedInterstitial", "cacheInterstitial" }, ChartBoostAndroid.Calls);
+            Assert.Equal(new[] { "init", "onStart", "cacheInterstitial", "hasCachedInterstitial", "showInterstitial" }, ChartBoostAndroid.Calls);
         }
 
         [Fact]

@@ -85,6 +85,7 @@ namespace Game.Tests
             try
             {
                 QihooAndroidBinding.Login();
+                session.Execute("click \"Log in\"");
                 session.Execute("wait 0.1");
                 QihooAndroidBinding.FixedPay("order-1", "Diamonds", "pack1", "Hans", "q-5", "99", "{}");
                 session.Execute("wait 0.1");
@@ -97,6 +98,20 @@ namespace Game.Tests
             {
                 QihooAndroidManager.OnGetUserInfoEvent -= user;
                 QihooAndroidManager.OnPayCompleted -= pay;
+            }
+        }
+
+        [Fact]
+        public void QihooLoginRefusedStopsThePurchaseAndTheNextBuyAsksAgain()
+        {
+            using (var play = new Play("qihoo-refused"))
+            {
+                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3", "click UI/Main/MainPanel/ShopButton", "wait 1");
+                Assert.Contains("phone [login] 360 login", play.Type("click ShopPopup.ShopTable[1].Buy", "screen"));
+                string refused = play.Type("click \"Cancel\"", "wait 3", "screen");
+                Assert.Contains("log Phone sends QihooAndroidManager.setUserInfoFailed", refused);
+                Assert.DoesNotContain("[pay]", refused);
+                Assert.Contains("phone [login] 360 login", play.Type("click ShopPopup.ShopTable[1].Buy", "screen"));
             }
         }
     }

@@ -31,7 +31,7 @@ namespace Game.Tests
                 string shop = play.Type("click UI/Main/MainPanel/ShopButton", "wait 1", "screen");
                 Assert.Contains("data ShopPopup.ShopTable[0].Name = Handful of Diamonds", shop);
                 Assert.Contains("data ShopPopup.ShopTable[2].Price = $9.99", shop);
-                string failed = play.Type("click UI/ShopPopup/List/Grid/Pack(Clone)/Buy", "wait 3", "screen");
+                string failed = play.Type("click UI/ShopPopup/List/Grid/Pack(Clone)/Buy", "click \"Log in\"", "wait 3", "screen");
                 Assert.Contains("data AlertPopup.MsgText = Purchase failed.", failed);
                 Assert.Contains("data Main.Player.Gold = 50", failed);
 
@@ -84,7 +84,7 @@ namespace Game.Tests
                 string popup = PushPackManager.inst.pushPackId == "push_pack_2" ? "PushPackDiamondPopup" : "PushPackPopup";
                 Assert.Contains("data " + popup + ".Price = ", pack);
                 Assert.DoesNotContain("data PushUnitPopup.", pack);
-                string failed = play.Type("click UI/" + popup + "/Buy", "wait 3", "screen");
+                string failed = play.Type("click UI/" + popup + "/Buy", "click \"Log in\"", "wait 3", "screen");
                 Assert.Contains("data AlertPopup.MsgText = Purchase failed.", failed);
             }
         }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 public class PhoneDialog
 {
-    public string Kind;       // "alert", "prompt", "invite", "achievements", "leaderboard", "invitations", "pay"
+    public string Kind;       // "alert", "prompt", "invite", "achievements", "leaderboard", "invitations", "pay", "login"
     public string Title;
     public string Message;
     public string[] Buttons;

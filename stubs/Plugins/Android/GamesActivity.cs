@@ -1,9 +1,12 @@
 // Stands in for the Java side of the Google Play Games plugin on the game's activity
-// (com.unity3d.player.UnityPlayerActivity): sign-in of the local player, achievements, invitable
-// players, a room of the local player alone, native alerts, prompts and local notifications,
-// answering through UnitySendMessage to the "GPGSManager" object as the Java plugin does.
+// (com.unity3d.player.UnityPlayerActivity): sign-in of the local player (kept over restarts),
+// achievements, invitable players, a room of the local player alone, native alerts, prompts and
+// local notifications, answering through UnitySendMessage to the "GPGSManager" object as the Java
+// plugin does.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
 
 namespace com.unity3d.player
 {
@@ -13,7 +16,34 @@ namespace com.unity3d.player
     {
         private const string Receiver = "GPGSManager";
 
-        private Player signedInPlayer;
+        /// <summary>
+        /// The signed-in player, kept in the data folder (google-account.json) as the phone keeps
+        /// the account: the next start of the game finds it signed in.
+        /// </summary>
+        private Player signedInPlayer
+        {
+            get
+            {
+                string path = Application.persistentDataPath + "/google-account.json";
+                Dictionary<string, object> kept = File.Exists(path) ? MiniJsonCore.Parse(File.ReadAllText(path), false) as Dictionary<string, object> : null;
+                return kept == null ? null : new Player(kept["id"].ToString(), kept["name"].ToString(), Convert.ToInt64(kept["time"]));
+            }
+            set
+            {
+                string path = Application.persistentDataPath + "/google-account.json";
+                if (value == null)
+                {
+                    File.Delete(path);
+                    return;
+                }
+                Dictionary<string, object> kept = new Dictionary<string, object>();
+                kept["id"] = value.getPlayerId();
+                kept["name"] = value.getDisplayName();
+                kept["time"] = value.getRetrievedTimestamp();
+                File.WriteAllText(path, MiniJsonCore.Serialize(kept));
+            }
+        }
+
         private int lastNotificationId;
         private bool inRoom;
         private PhoneDialog waitingRoom;
@@ -199,7 +229,10 @@ namespace com.unity3d.player
 
         public void CancelNotification(int notificationId)
         {
-            AndroidPhone.Notifications.Remove(notificationId);
+            if (AndroidPhone.Notifications.Remove(notificationId))
+            {
+                Debug.Log("Phone cancels notification " + notificationId);
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the Java side of the Qihoo 360 SDK plugin on the game's activity: the login calls
-// sign in the local user; pay always answers unpaid (AndroidPhone.QihooPayAnswersPaid is for tests
-// only); the SDK's other screens are shown and send nothing back (the SDK has no callback for them).
+// show the login screen (Log in signs in the local user, Cancel refuses); pay always answers unpaid
+// (AndroidPhone.QihooPayAnswersPaid is for tests only); the SDK's other screens are shown and send
+// nothing back (the SDK has no callback for them).
 // Answers go through UnitySendMessage to the "QihooAndroidManager" object.
 using System.Collections.Generic;
 
@@ -12,15 +13,25 @@ namespace com.unity3d.player
 
         private bool qihooLandscape;
 
+        /// <summary>The login screen: Log in sends the local user, Cancel the failure.</summary>
         public void unityCallSdkLogin()
         {
-            Dictionary<string, object> user = new Dictionary<string, object>();
-            user["id"] = AndroidPhone.Setting("id", "local-player");
-            user["name"] = AndroidPhone.Setting("name", "Player");
-            UnityPlayer.UnitySendMessage(QihooReceiver, "setUserInfo", MiniJsonCore.Serialize(user));
+            AndroidPhone.Show("login", "360 login", AndroidPhone.Setting("name", "Player"), new string[] { "Log in", "Cancel" },
+                delegate(int button, string text)
+                {
+                    if (button != 0)
+                    {
+                        UnityPlayer.UnitySendMessage(QihooReceiver, "setUserInfoFailed", "login cancelled");
+                        return;
+                    }
+                    Dictionary<string, object> user = new Dictionary<string, object>();
+                    user["id"] = AndroidPhone.Setting("id", "local-player");
+                    user["name"] = AndroidPhone.Setting("name", "Player");
+                    UnityPlayer.UnitySendMessage(QihooReceiver, "setUserInfo", MiniJsonCore.Serialize(user));
+                });
         }
 
-        /// <summary>The phone holds one account: switching, quick and trial play log it in again.</summary>
+        /// <summary>The phone holds one account: switching, quick and trial play show its login again.</summary>
         public void unityCallSdkSwitchAccount()
         {
             unityCallSdkLogin();

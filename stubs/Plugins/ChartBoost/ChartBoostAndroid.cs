@@ -1,5 +1,6 @@
 // Stands in for Prime31's ChartBoost Android plugin: an ad stand-in that records each call (name and
-// log line) and shows nothing; no ad is ever fetched, so none is ever cached.
+// log line); cacheInterstitial caches one ad at once, and showInterstitial records the show (nothing
+// is drawn) and uses it up.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -7,6 +8,8 @@ public static class ChartBoostAndroid
 {
     /// <summary>The calls made, oldest first, e.g. "init", "cacheInterstitial".</summary>
     public static readonly List<string> Calls = new List<string>();
+
+    private static bool cached;
 
     private static void Record(string call)
     {
@@ -27,16 +30,18 @@ public static class ChartBoostAndroid
     public static void cacheInterstitial()
     {
         Record("cacheInterstitial");
+        cached = true;
     }
 
     public static bool hasCachedInterstitial()
     {
         Record("hasCachedInterstitial");
-        return false;
+        return cached;
     }
 
     public static void showInterstitial()
     {
         Record("showInterstitial");
+        cached = false;
     }
 }

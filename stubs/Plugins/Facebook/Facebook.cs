@@ -2,9 +2,10 @@
 // HttpMethod): a plain sign-in that logs in a local user and lists friends from a settings file
 // (FACEBOOK_SETTINGS environment variable, else persistentDataPath/facebook.json:
 // {"id":"...","name":"...","friends":[{"id":"...","name":"..."}]}); no file gives the user
-// "local-fb-user" with no friends.
+// "local-fb-user" with no friends. The login is kept over restarts, as the SDK keeps its token.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using Facebook.MiniJSON;
 using UnityEngine;
@@ -69,8 +70,17 @@ namespace Facebook
             get { return expiresAt; }
         }
 
+        /// <summary>
+        /// The token of the last login is kept in the data folder (facebook-token, its expiry):
+        /// while it lasts, the user starts logged in.
+        /// </summary>
         public void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
+            DateTime kept;
+            if (File.Exists(TokenPath()) && DateTime.TryParse(File.ReadAllText(TokenPath()), CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out kept) && kept > DateTime.Now)
+            {
+                SignInLocalUser(kept);
+            }
             if (onInitComplete != null)
             {
                 onInitComplete();
@@ -80,15 +90,8 @@ namespace Facebook
         /// <summary>Signs in the local user of the settings file; the token lasts 60 days.</summary>
         public void Login(string scope, FacebookDelegate callback)
         {
-            Dictionary<string, object> settings = ReadSettings();
-            userId = settings.ContainsKey("id") ? settings["id"].ToString() : "local-fb-user";
-            userName = settings.ContainsKey("name") ? settings["name"].ToString() : userId;
-            friends = settings.ContainsKey("friends") ? settings["friends"] as List<object> : null;
-            if (friends == null)
-            {
-                friends = new List<object>();
-            }
-            expiresAt = DateTime.Now.AddDays(60);
+            SignInLocalUser(DateTime.Now.AddDays(60));
+            File.WriteAllText(TokenPath(), expiresAt.ToString("o"));
 
             Dictionary<string, object> answer = new Dictionary<string, object>();
             answer["is_logged_in"] = true;
@@ -100,11 +103,25 @@ namespace Facebook
             }
         }
 
+        private void SignInLocalUser(DateTime tokenExpiresAt)
+        {
+            Dictionary<string, object> settings = ReadSettings();
+            userId = settings.ContainsKey("id") ? settings["id"].ToString() : "local-fb-user";
+            userName = settings.ContainsKey("name") ? settings["name"].ToString() : userId;
+            friends = settings.ContainsKey("friends") ? settings["friends"] as List<object> : null;
+            if (friends == null)
+            {
+                friends = new List<object>();
+            }
+            expiresAt = tokenExpiresAt;
+        }
+
         public void Logout()
         {
             userId = null;
             userName = null;
             friends = null;
+            File.Delete(TokenPath());
         }
 
         /// <summary>
@@ -155,6 +172,11 @@ namespace Facebook
             {
                 callback(result);
             }
+        }
+
+        private static string TokenPath()
+        {
+            return Application.persistentDataPath + "/facebook-token";
         }
 
         private static Dictionary<string, object> ReadSettings()

@@ -137,6 +137,7 @@ public class OppositeCommander2D : MonoBehaviour {
 	/// Swaps in the AI controller and removes the online one; adds AI_Robot at most once.
 	/// </summary>
 	public void ChangeToRobotMode(){
+		GlobalStateKeeper.Instance.ExitState( GlobalState.MulPVP );
 		if (gameObject.GetComponent<AI_Robot>() == null)
 			gameObject.AddComponent<AI_Robot>();
 
@@ -193,6 +194,8 @@ public class OppositeCommander2D : MonoBehaviour {
 			}
 			else{
 				gameObject.AddComponent<OnlineUserCommander2D>();
+				// The remote player's own game moves the enemy units while this battle runs.
+				GlobalStateKeeper.Instance.EnterState( GlobalState.MulPVP );
 			}
 		}
 		else{
@@ -282,6 +285,7 @@ public class OppositeCommander2D : MonoBehaviour {
 	}
 
 	private void OnGameEnd(){
+		GlobalStateKeeper.Instance.ExitState( GlobalState.MulPVP );
 		FightTimeKeeper.Inst.EndFight();
 		Defence.ClearRecord();
 		EffectSpeedArea.ClearRecord();

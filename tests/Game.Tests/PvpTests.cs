@@ -138,7 +138,7 @@ namespace Game.Tests
                     second.Type("click Level1.Country.OnSovietClick");
                     second.Type("wait 3");
                 }
-                // Joining a room needs headquarters 4 or more on both sides (PvpPageLogic.GetRoom).
+                // The joining player needs headquarters 4 or more, the room's owner within one level (PvpPageLogic.GetRoom).
                 play.StopServer();
                 SetPlayer(play, "Player1", 4, 1000, 50);
                 SetPlayer(play, "Player2", 4, 1000, 50);
@@ -158,6 +158,9 @@ namespace Game.Tests
                     Assert.Contains("data InGameUI.EnemyName = Player1", b);
 
                     play.Type("click FightUI/InGameUI/BattlePanel/BuildBar/Grid/01_GE1");
+                    // B's copy of A's squad walks as A sends its moves.
+                    Together(play, second, 3, () => false);
+                    Assert.Contains("GE1 B hp 100/100 Move x -1", second.Type("screen"));
                     Together(play, second, 200, () => play.Type("screen").Contains("data GameReward.Title") && second.Type("screen").Contains("data GameReward.Title"));
                     Assert.Contains("data GameReward.Title = VICTORY!", play.Type("screen"));
                     Assert.Contains("data GameReward.Title = DEFEAT!", second.Type("screen"));

@@ -1,7 +1,8 @@
 // Level2's menu jobs: the main menu's buttons to PageController (unit upgrade, training, own units),
-// the insides of the unit, workshop, training, own units and player upgrade popups, the city info,
-// the map's city icons (MapButton with its CityOperate buttons and ScoutButton), the chests with
-// their floating gold and iron, the treasure dialog and the commander's speech box.
+// the insides of the unit, workshop, training, own units and player upgrade popups (the Upgrade
+// buttons hidden at their limits), the city info, the map's city icons (MapButton with its
+// CityOperate buttons and ScoutButton), the chests with their floating gold and iron, the treasure
+// dialog (closed by a tap) and the commander's speech box.
 using UnityEngine;
 
 namespace Launcher
@@ -22,12 +23,15 @@ namespace Launcher
             var unit = ui.Find("UnitPopup");
             unit.gameObject.AddComponent<NguiRootContext>();
             unit.GetComponent<UnitUpgradeContext>().pushUnitColor = Color.yellow;
+            UpgradeButton(unit, "IsWorkshopLimit");
             var workshop = ui.Find("WorkshopUpgradePopup");
             workshop.gameObject.AddComponent<NguiRootContext>();
+            UpgradeButton(workshop, "IsHQLimit");
             var cityInfo = UiKit.Make("CityInfo", workshop);
             cityInfo.AddComponent<NguiRootContext>();
             cityInfo.AddComponent<CityInfoPageLogic>();
             ui.Find("TreasureDialog").gameObject.AddComponent<NguiRootContext>();
+            ui.Find("TreasureDialog").gameObject.AddComponent<TapRecognizer>();
 
             Training(ui.Find("TrainingPopup"));
             var own = ui.Find("OwnUnitsPopup").GetComponent<OwnUnitsPage>();
@@ -47,6 +51,15 @@ namespace Launcher
 
             MapIcons(ui.Find("Main/MapPanel/Map"));
             Chests(ui, ui.Find("Main/MapPanel/Map/Chests"));
+        }
+
+        /// The popup's Upgrade button, hidden while its page reports the limit flag.
+        static void UpgradeButton(Transform popup, string limitFlag)
+        {
+            Command(popup, "Upgrade", "Upgrade");
+            var limit = popup.Find("Upgrade").gameObject.AddComponent<NguiVisibilityBinding>();
+            limit.Path = limitFlag;
+            limit.Inverted = true;
         }
 
         /// TrainingPage: the unit template, one grid a category under the scroll view, the arrows, and
@@ -104,7 +117,7 @@ namespace Launcher
             {
                 var icon = UiKit.Button(icons, id);
                 var button = icon.AddComponent<MapButton>();
-                button.operates = new CityOperate[4];
+                button.operates = new CityOperate[System.Enum.GetValues(typeof(CityOperateType)).Length];
                 for (int i = 0; i < button.operates.Length; i++)
                 {
                     var operate = UiKit.Button(icon.transform, "Operate" + (i + 1)).AddComponent<CityOperate>();

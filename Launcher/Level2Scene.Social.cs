@@ -30,6 +30,7 @@ namespace Launcher
             rows.Path = "Achievement.AchievementTable";
             var row = UiKit.Make("Row", achievement);
             Command(row.transform, "Receive", "OnReceiveButtonClick");
+            row.transform.Find("Receive").gameObject.AddComponent<NguiVisibilityBinding>().Path = "CanReceiveReward";
             row.SetActive(false);
             rows._itemTemplate = row;
             Command(achievement, "GooglePlay", "Achievement.OnAchievementClick");

@@ -45,15 +45,18 @@ namespace Launcher
             UiKit.Button(menu.transform, "RightButton", main, "RightBtnOnClick");
 
             // PlayButton opens the map; Back returns to the menu with the last category
-            // (ArmyCategoryToggle sets the first object Back activates).
+            // (ArmyCategoryToggle sets the first object Back activates). Each also runs its
+            // MainPage command.
             var play = UiKit.Button(menu.transform, "PlayButton");
             Toggle(play, new[] { map }, new[] { menu });
+            play.AddComponent<NguiCommandBinding>().Path = "MainPage.ClickPlay";
             pages.playButton = play;
             var back = UiKit.Button(map.transform, "Back");
             var backObjects = Toggle(back, new[] { soldiers, menu }, new[] { map });
-            Tab(menu.transform, "SoldierTab", soldiers, new[] { armor, airforce }, backObjects);
-            Tab(menu.transform, "ArmorTab", armor, new[] { soldiers, airforce }, backObjects);
-            Tab(menu.transform, "AirforceTab", airforce, new[] { soldiers, armor }, backObjects);
+            back.AddComponent<NguiCommandBinding>().Path = "MainPage.ClickBack";
+            Tab(menu.transform, "SoldierTab", soldiers, new[] { armor, airforce }, backObjects, "MainPage.OnClickSoldier");
+            Tab(menu.transform, "ArmorTab", armor, new[] { soldiers, airforce }, backObjects, "MainPage.OnClickArmor");
+            Tab(menu.transform, "AirforceTab", airforce, new[] { soldiers, armor }, backObjects, "MainPage.OnClickSupport");
 
             // The world map: MapController moves its own transform ("MapIcons/<city>" below it)
             // under the map camera; the chests sit on it.
@@ -119,10 +122,11 @@ namespace Launcher
             return toggle;
         }
 
-        static void Tab(Transform parent, string name, GameObject grid, GameObject[] others, UIButtonGameObjects back)
+        static void Tab(Transform parent, string name, GameObject grid, GameObject[] others, UIButtonGameObjects back, string command)
         {
             var tab = UiKit.Button(parent, name);
             Toggle(tab, new[] { grid }, others);
+            tab.AddComponent<NguiCommandBinding>().Path = command;
             var category = tab.AddComponent<ArmyCategoryToggle>();
             category.bgo = back;
             category.go = grid;

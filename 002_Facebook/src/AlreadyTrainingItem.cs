@@ -47,16 +47,17 @@ public class AlreadyTrainingItem : MonoBehaviour
         {
             return;
         }
-        // Switching units resets the cached level and refetches both info objects, so the next
+        // Switching units resets the cached level and refetches the level info, so the next
         // checks repaint for the new unit.
         if (bindUnitCode != unitCode)
         {
             bindUnitCode = unitCode;
             bindUnitLevel = -1;
             bindUnitLevelInfo = UnitLevelManager.Inst.GetUnitLevelInfo(bindUnitCode);
-            bindTrainingInfo = TrainingCamp.Inst.GetTrainingInfo(bindUnitCode);
             UpdateUnitIcon();
         }
+        // TrainingCamp.Load makes new entries on each server reply, so the entry is looked up anew.
+        bindTrainingInfo = bindUnitCode == null ? null : TrainingCamp.Inst.GetTrainingInfo(bindUnitCode);
         if (bindTrainingInfo != null && bindCnt != bindTrainingInfo.Quantity)
         {
             bindCnt = bindTrainingInfo.Quantity;

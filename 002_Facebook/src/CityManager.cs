@@ -152,6 +152,7 @@ public class CityManager : MonoSingleton<CityManager>
             else if (!available)
             {
                 seenMissions.Remove(city.id);
+                NewMissions.Remove(city.id);
             }
         }
         Messenger<int>.Broadcast("NewMissionOpen", NewMissions.Count);

@@ -743,7 +743,7 @@ public class MainPageModel : Context
   
   /// <summary>
   /// Ignored while a scout load is in progress; leaving the map clears the pending new missions
-  /// after updating collect state.
+  /// (and the page's count of them) after updating collect state.
   /// </summary>
   public void ClickBack()
   {
@@ -753,6 +753,7 @@ public class MainPageModel : Context
     CollectionManager.inst.UpdateCollectState();
     MainPageLogic.isInMap = false;
     CityManager.inst.NewMissions.Clear();
+    Messenger<int>.Broadcast("NewMissionOpen", 0);
   }
   
   /// <summary>

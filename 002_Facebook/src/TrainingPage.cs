@@ -26,7 +26,7 @@ public class TrainingPage : MonoBehaviour
 	
 	private List<TrainingMenuItem> menuItemList = new List<TrainingMenuItem>();
 	
-	private ArmyCategory curCategory;
+	private ArmyCategory curCategory = ArmyCategory.None;
 	
 	/// <summary>
 	/// These three fields are never read or written in this class.
@@ -34,7 +34,7 @@ public class TrainingPage : MonoBehaviour
 	private string preFucosSoldier;
 	private string preFucosArmor;
 	private string preFucosSupport;
-	private ArmyCategory bindCategory;
+	private ArmyCategory bindCategory = ArmyCategory.None;
 	private string focusUnit;
 	
 	void Awake()

@@ -26,7 +26,7 @@ namespace Game.Tests
             using (var play = Menu("menu-carousel"))
             {
                 Assert.Contains("data Main.MainPage.CurrentUnitName = MG Gunner", play.Type("click UI/Main/MainPanel/RightButton", "wait 1", "screen"));
-                string armor = play.Type("click UI/Main/MainPanel/ArmorTab", "click Main.MainPage.OnClickArmor", "wait 1", "screen");
+                string armor = play.Type("click UI/Main/MainPanel/ArmorTab", "wait 1", "screen");
                 Assert.Contains("data Main.MainPage.CurrentUnitName = Tiger", armor);
                 Assert.Contains("data Main.MainPage.CurrentSelected = 2", armor);
             }
@@ -37,7 +37,7 @@ namespace Game.Tests
         {
             using (var play = Menu("menu-unit"))
             {
-                string upgrading = play.Type("click UI/Main/MainPanel/UpgradeButton", "click UnitPopup.Upgrade", "wait 1", "screen");
+                string upgrading = play.Type("click UI/Main/MainPanel/UpgradeButton", "click UI/UnitPopup/Upgrade", "wait 1", "screen");
                 Assert.Contains("data UnitPopup.LevelText = Upgrading to level 2", upgrading);
                 Assert.Contains("data Main.Player.Silver = 900", upgrading);
                 string done = play.Type("wait 65", "screen");
@@ -69,13 +69,40 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TrainedCountsFollowTheServersReply()
+        {
+            using (var play = Menu("menu-training-reply"))
+            {
+                Assert.Contains("label UI/TrainingPopup/Title: TRAIN SOLDIERS(0/15)", play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1", "screen"));
+                string again = play.Type("click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1",
+                    "click UI/FirstMask/Button", "wait 2", "click UI/Main/MainPanel/TrainSoldier", "wait 1",
+                    "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1", "screen");
+                Assert.Contains("label UI/TrainingPopup/Trained/Item1/Count: x3", again);
+            }
+        }
+
+        [Fact]
+        public void ACapturedCityLeavesTheNewMissionsAndBackClearsThem()
+        {
+            using (var play = Menu("menu-new-missions"))
+            {
+                string won = play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1", "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1",
+                    "click UI/FirstMask/Button", "wait 2", "click UI/Main/MainPanel/PlayButton", "wait 1", "click UI/Main/MapPanel/Map/MapIcons/g1/Scout", "wait 8",
+                    "click FightUI/InGameUI/PreviewPanel/Attack", "wait 3", "key LeftShift W", "wait 15",
+                    "click FightUI/GameEnd/GameReward/Map", "wait 5", "screen");
+                Assert.Contains("data Main.MainPage.NewMissionCtn = 1", won);
+                Assert.Contains("data Main.MainPage.NewMissionCtn = 0", play.Type("click UI/Main/MapPanel/Back", "wait 1", "screen"));
+            }
+        }
+
+        [Fact]
         public void HeadquartersUpgradeWithDiamondsForTheMissingGoldRaisesItsLevel()
         {
             using (var play = Menu("menu-workshop"))
             {
-                string short_ = play.Type("click UI/Main/MainPanel/PlayButton", "click Main.MainPage.ClickPlay", "wait 1",
+                string short_ = play.Type("click UI/Main/MainPanel/PlayButton", "wait 1",
                     "click UI/Main/MapPanel/Map/MapIcons/h", "click UI/Main/MapPanel/Map/MapIcons/h/Operate2", "wait 1",
-                    "click WorkshopUpgradePopup.Upgrade", "screen");
+                    "click UI/WorkshopUpgradePopup/Upgrade", "screen");
                 Assert.Contains("data WorkshopUpgradePopup.Title = Upgrade to level 2", short_);
                 Assert.Contains("data AlertPopup.TitleText = YOU NEED MORE GOLD", short_);
                 Assert.Contains("data WorkshopUpgradePopup.IsUpgrading = True", play.Type("click AlertPopup.OnButtonClicked", "wait 1", "screen"));
@@ -96,9 +123,9 @@ namespace Game.Tests
                 string info = play.Type("click Main.ShowGoldInfo", "screen");
                 Assert.Contains("data TreasureDialog.Capacity = 4000", info);
                 Assert.Contains("data TreasureDialog.Production = 600", info);
-                string collected = play.Type("wait 120", "click UI/Main/MainPanel/PlayButton", "click Main.MainPage.ClickPlay", "wait 1",
+                string collected = play.Type("wait 120", "click UI/Main/MainPanel/PlayButton", "wait 1",
                     "click UI/Main/MapPanel/Map/MapIcons/h", "click UI/Main/MapPanel/Map/MapIcons/h/Operate4",
-                    "click UI/Main/MapPanel/Back", "click Main.MainPage.ClickBack", "wait 2", "screen");
+                    "click UI/Main/MapPanel/Back", "wait 2", "screen");
                 Assert.DoesNotContain("data Main.Player.Silver = 1000", collected);
                 Assert.True((int)Saved(play)["silver"] > 1000);
             }
@@ -115,7 +142,7 @@ namespace Game.Tests
                 saved["chest"]["chests"].AsArray().Add(new JsonObject { ["id"] = "1", ["silver"] = 100, ["iron"] = 0, ["gold"] = 0 });
                 File.WriteAllText(file, saved.ToJsonString());
                 play.StartServer();
-                string opened = play.Run("wait 3", "click UI/Main/MainPanel/PlayButton", "click Main.MainPage.ClickPlay", "wait 1",
+                string opened = play.Run("wait 3", "click UI/Main/MainPanel/PlayButton", "wait 1",
                     "click UI/Main/MapPanel/Map/Chests/Chest1", "wait 1", "screen");
                 Assert.Contains("label UI/TxtMsgPage/Msg0: +100 gold", opened);
                 Assert.Contains("data Main.Player.Silver = 1100", opened);

@@ -1,5 +1,6 @@
 // Pieces the menu and battle UI scenes share (Level1, Level2, FightUIScene): PageController with its
-// MaskController and the two masks, the alert popup, the message box and the floating text messages.
+// MaskController and the two masks, the alert popup, the message box, the floating text messages and
+// the commander's speech box.
 using UnityEngine;
 
 namespace Launcher
@@ -57,6 +58,18 @@ namespace Launcher
             var popup = UiKit.Popup(ui, "MessageBox", true);
             popup.AddComponent<MessageBox>().MsgLabel = UiKit.Label(popup.transform, "MsgLabel");
             return popup;
+        }
+
+        /// "CommanderDialog": the commander's face and speech (tutorial, unlock announcements).
+        public static void CommanderDialog(Transform ui)
+        {
+            var commander = UiKit.Make("CommanderDialog", ui);
+            commander.AddComponent<BoxCollider>();
+            var dialog = commander.AddComponent<CommanderDialog>();
+            dialog.panel = UiKit.Make("Panel", commander.transform);
+            dialog.textLabel = UiKit.Label(dialog.panel.transform, "Text");
+            dialog.faceSprite = UiKit.Sprite(dialog.panel.transform, "Face");
+            dialog.faceSprite.transform.localPosition = new Vector3(-300, 0, 0);
         }
 
         /// The fading text messages (TxtMsgPage.PopTxtMsg), three lines.

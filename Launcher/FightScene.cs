@@ -72,13 +72,7 @@ namespace Launcher
             ready.panel = UiKit.Make("Panel", readyGo.transform);
             ready.label = UiKit.Label(ready.panel.transform, "Label");
 
-            var commander = UiKit.Make("CommanderDialog", ui);
-            commander.AddComponent<BoxCollider>();
-            var dialog = commander.AddComponent<CommanderDialog>();
-            dialog.panel = UiKit.Make("Panel", commander.transform);
-            dialog.textLabel = UiKit.Label(dialog.panel.transform, "Text");
-            dialog.faceSprite = UiKit.Sprite(dialog.panel.transform, "Face");
-            dialog.faceSprite.transform.localPosition = new Vector3(-300, 0, 0);
+            Common.CommanderDialog(ui);
         }
 
         /// The unit info panel the preview copies (parked out of sight).
@@ -141,9 +135,9 @@ namespace Launcher
             beforeLogic.View = before.GetComponent<NguiRootContext>();
             beforeLogic.title = UiKit.Label(before.transform, "Title").gameObject;
             beforeLogic.tweenScale = before.GetComponent<TweenScale>();
-            beforeLogic.titleTween = Tween(before.transform, "Conditions");
-            beforeLogic.smallSpritePlayTween = Tween(before.transform, "SmallSprite");
-            beforeLogic.starTweens = new[] { Tween(before.transform, "Star1"), Tween(before.transform, "Star2"), Tween(before.transform, "Star3") };
+            beforeLogic.titleTween = UiKit.Tween(before.transform, "Conditions", Vector3.one);
+            beforeLogic.smallSpritePlayTween = UiKit.Tween(before.transform, "SmallSprite", Vector3.one);
+            beforeLogic.starTweens = new[] { UiKit.Tween(before.transform, "Star1", Vector3.one), UiKit.Tween(before.transform, "Star2", Vector3.one), UiKit.Tween(before.transform, "Star3", Vector3.one) };
             beforeLogic.winStar = UiKit.Make("WinStar", before.transform).AddComponent<ParticleSystem>();
             controller.beforeEndLogic = beforeLogic;
 
@@ -168,11 +162,11 @@ namespace Launcher
             rewardLogic.goldStar = UiKit.Make("GoldStar", reward.transform).AddComponent<ParticleSystem>();
             rewardLogic.ironStar = UiKit.Make("IronStar", reward.transform).AddComponent<ParticleSystem>();
             rewardLogic.vsPointStar = UiKit.Make("VsPointStar", reward.transform).AddComponent<ParticleSystem>();
-            rewardLogic.timeTween = Tween(reward.transform, "TimeTween");
-            rewardLogic.xpTween = Tween(reward.transform, "XpTween");
-            rewardLogic.goldTween = Tween(reward.transform, "GoldTween");
-            rewardLogic.ironTween = Tween(reward.transform, "IronTween");
-            rewardLogic.vsPointTween = Tween(reward.transform, "VsPointTween");
+            rewardLogic.timeTween = UiKit.Tween(reward.transform, "TimeTween", Vector3.one);
+            rewardLogic.xpTween = UiKit.Tween(reward.transform, "XpTween", Vector3.one);
+            rewardLogic.goldTween = UiKit.Tween(reward.transform, "GoldTween", Vector3.one);
+            rewardLogic.ironTween = UiKit.Tween(reward.transform, "IronTween", Vector3.one);
+            rewardLogic.vsPointTween = UiKit.Tween(reward.transform, "VsPointTween", Vector3.one);
             UiKit.Button(reward.transform, "Map", reward, "OnClick_Map");
             controller.gameRewardUI = rewardLogic;
 
@@ -182,20 +176,6 @@ namespace Launcher
             extraLogic.View = extra.GetComponent<NguiRootContext>();
             controller.extraRewardLogic = extraLogic;
             pages.extraRewardPop = extra.GetComponent<PageTween>();
-        }
-
-        /// A small tweened part of a page (a star, a count-up): a scale tween played by UIPlayTween.
-        static UIPlayTween Tween(Transform parent, string name)
-        {
-            var go = UiKit.Make(name, parent);
-            var scale = go.AddComponent<TweenScale>();
-            scale.from = Vector3.one;
-            scale.to = Vector3.one;
-            scale.duration = 0.2f;
-            scale.enabled = false;
-            var play = go.AddComponent<UIPlayTween>();
-            play.tweenTarget = go;
-            return play;
         }
 
         /// A battlefield: the mission's config, the two born points, the road, the camera, the

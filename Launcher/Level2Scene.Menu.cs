@@ -41,13 +41,7 @@ namespace Launcher
             var upgrade = ui.Find("PlayerUpgradePopup").GetComponent<PlayerUpgradePage>();
             upgrade.label_level = UiKit.Label(upgrade.transform, "Level");
 
-            var commander = UiKit.Make("CommanderDialog", ui);
-            commander.AddComponent<BoxCollider>();
-            var dialog = commander.AddComponent<CommanderDialog>();
-            dialog.panel = UiKit.Make("Panel", commander.transform);
-            dialog.textLabel = UiKit.Label(dialog.panel.transform, "Text");
-            dialog.faceSprite = UiKit.Sprite(dialog.panel.transform, "Face");
-            dialog.faceSprite.transform.localPosition = new Vector3(-300, 0, 0);
+            Common.CommanderDialog(ui);
 
             MapIcons(ui.Find("Main/MapPanel/Map"));
             Chests(ui, ui.Find("Main/MapPanel/Map/Chests"));

@@ -62,17 +62,26 @@ namespace Launcher
             return go;
         }
 
-        /// A popup as PageController opens it: PageTween playing a scale tween on the popup itself.
-        public static GameObject Popup(Transform parent, string name, bool activeAtStart = false)
+        /// A scale tween from `from` to full size, played by UIPlayTween on the object itself (a popup,
+        /// or a small tweened part of a page: a star, a count-up).
+        public static UIPlayTween Tween(Transform parent, string name, Vector3 from)
         {
             var go = Make(name, parent);
             var scale = go.AddComponent<TweenScale>();
-            scale.from = Vector3.zero;
+            scale.from = from;
             scale.to = Vector3.one;
             scale.duration = 0.2f;
             scale.enabled = false;
             var play = go.AddComponent<UIPlayTween>();
             play.tweenTarget = go;
+            return play;
+        }
+
+        /// A popup as PageController opens it: PageTween playing a scale tween on the popup itself.
+        public static GameObject Popup(Transform parent, string name, bool activeAtStart = false)
+        {
+            var play = Tween(parent, name, Vector3.zero);
+            var go = play.gameObject;
             play.ifDisabledOnPlay = AnimationOrTween.EnableCondition.EnableThenPlay;
             play.disableWhenFinished = AnimationOrTween.DisableCondition.DisableAfterReverse;
             go.AddComponent<PageTween>().playTween = play;

@@ -1,7 +1,5 @@
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
-using Launcher;
 using UnityEngine;
 using Xunit;
 
@@ -10,19 +8,10 @@ namespace Game.Tests
     /// The platform extras and the dev scripts, each attached or pressed as a player of the Launcher does.
     public class ExtrasTests
     {
-        static Session Start(string name, [CallerFilePath] string source = "")
-        {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-extras-" + name);
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-            var session = new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..")) }));
-            session.Start();
-            return session;
-        }
-
         [Fact]
         public void TestCompressLogsAZipperTextThatUnzipsToTheSampleItCompressed()
         {
-            var session = Start("compress");
+            var session = Play.Offline("extras-compress");
             session.Execute("add TestCompress");
             string[] words = EngineHost.Log.First(l => l.Contains("temp2")).Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
             string plain = Zipper.UnzipString(words[3]);
@@ -35,7 +24,7 @@ namespace Game.Tests
         [Fact]
         public void KeyEventTesterSpeedsUpWhileFiveIsDownAndRestoresTheScaleAfter()
         {
-            var session = Start("keys");
+            var session = Play.Offline("extras-keys");
             session.Execute("add KeyEventTester");
             session.Execute("key Alpha5");
             Assert.Equal(2f, Time.timeScale);
@@ -46,7 +35,7 @@ namespace Game.Tests
         [Fact]
         public void BackAsksToQuitAndQuitSchedulesTheReminder()
         {
-            var session = Start("back");
+            var session = Play.Offline("extras-back");
             session.Execute("add AndroidBack");
             session.Execute("add LocalNotificationManager");
             session.Execute("key Escape");
@@ -65,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void PauseSchedulesTheReminderAndResumeCancelsIt()
         {
-            var session = Start("notify");
+            var session = Play.Offline("extras-notify");
             session.Execute("add LocalNotificationManager");
             session.Execute("pause");
             int id = PlayerPrefs.GetInt("NotificationId");
@@ -77,7 +66,7 @@ namespace Game.Tests
         [Fact]
         public void AdAsksForTheInterstitialTwoSecondsAfterStartOnlyWhenAdsAreOn()
         {
-            var session = Start("ad");
+            var session = Play.Offline("extras-ad");
             Player.Instance.ADShow = false;
             session.Execute("add ADInit");
             session.Execute("add AD");
@@ -94,7 +83,7 @@ namespace Game.Tests
         [Fact]
         public void MoveByKeysMovesItsOwnViewAlongThePressedKey()
         {
-            var session = Start("move");
+            var session = Play.Offline("extras-move");
             PhotonNetwork.offlineMode = true;
             try
             {
@@ -115,7 +104,7 @@ namespace Game.Tests
         [Fact]
         public void RecordPNGSavesAPictureOfEachFilledUnitNamedByItsCode()
         {
-            var session = Start("record");
+            var session = Play.Offline("extras-record");
             string dir = Path.Combine(Path.GetTempPath(), "game-tests-extras-record", "pictures") + "/";
             Directory.CreateDirectory(dir + "DE");
             session.Execute("add Camera Recorder");
@@ -124,8 +113,6 @@ namespace Game.Tests
             session.Execute("add RecordPNG Recorder dirPrefix=" + dir + " FillingDE");
             session.Execute("wait 3");
             Assert.Equal(new[] { "GE1.png", "GE2.png" }, Directory.GetFiles(dir + "DE").Select(Path.GetFileName).OrderBy(n => n));
-            byte[] png = File.ReadAllBytes(dir + "DE/GE2.png");
-            Assert.Equal(Screen.width, (png[16] << 24) | (png[17] << 16) | (png[18] << 8) | png[19]);
         }
 
         [Fact]

@@ -13,7 +13,7 @@ namespace Game.Tests
         /// preview, attacks and deploys the riflemen from the build bar; they walk up to the hold line.
         static void ToBattle(Play play)
         {
-            play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3", "click UI/Main/MainPanel/TrainSoldier", "wait 1",
+            play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1",
                 "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1", "click UI/FirstMask/Button", "wait 2",
                 "click UI/Main/MainPanel/PlayButton", "wait 1", "click UI/Main/MapPanel/Map/MapIcons/g1/Scout", "wait 8");
             string preview = play.Type("screen");
@@ -45,7 +45,7 @@ namespace Game.Tests
         [Fact]
         public void DraggedRiflemenCrossTheEnemyLinesAndTheRewardIsSaved()
         {
-            using (var play = new Play("fight-win"))
+            using (var play = Play.Menu("fight-win"))
             {
                 ToBattle(play);
                 // Each round the view is panned on once the squads are past its middle, and each
@@ -87,7 +87,7 @@ namespace Game.Tests
         [Fact]
         public void RetreatLosesTheBattleAndLeavesTheCityToTheEnemy()
         {
-            using (var play = new Play("fight-lose"))
+            using (var play = Play.Menu("fight-lose"))
             {
                 ToBattle(play);
                 string end = play.Type("click FightUI/InGameUI/BattlePanel/Retreat", "wait 1",
@@ -105,7 +105,7 @@ namespace Game.Tests
         [Fact]
         public void ASquadLostInAWinIsListedOnTheRewardPage()
         {
-            using (var play = new Play("fight-casualties"))
+            using (var play = Play.Menu("fight-casualties"))
             {
                 ToBattle(play);
                 BasicUnit first = UnitManager2D.Instance.UnitListA[0];
@@ -120,7 +120,7 @@ namespace Game.Tests
         [Fact]
         public void SquadsLostInADefeatLeaveTheArmy()
         {
-            using (var play = new Play("fight-losses"))
+            using (var play = Play.Menu("fight-losses"))
             {
                 ToBattle(play);
                 Kill(play, UnitManager2D.Instance.UnitListA);
@@ -135,7 +135,7 @@ namespace Game.Tests
         [Fact]
         public void DevKeysDoubleTheHealthAtTheMouseAndShiftWWins()
         {
-            using (var play = new Play("fight-keys"))
+            using (var play = Play.Menu("fight-keys"))
             {
                 ToBattle(play);
                 Vector3 at = Camera.main.WorldToScreenPoint(UnitManager2D.Instance.UnitListA[0].transform.position);
@@ -149,7 +149,7 @@ namespace Game.Tests
         [Fact]
         public void TestControlAnimPlaysTheClipOfEachKeyOnARifleman()
         {
-            using (var play = new Play("fight-anim"))
+            using (var play = Play.Menu("fight-anim"))
             {
                 ToBattle(play);
                 BasicUnit rifleman = UnitManager2D.Instance.UnitListA[0];

@@ -4,17 +4,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-    /// The main menu's jobs, from the menu the Launcher reaches with a new German player (1000 gold,
-    /// 500 iron, 50 diamonds, headquarters level 1).
+    /// The main menu's jobs, from the menu the Launcher reaches with a new German player (Play.Menu).
     public class MenuTests
     {
-        static Play Menu(string name)
-        {
-            var play = new Play(name);
-            play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
-            return play;
-        }
-
         static JsonNode Saved(Play play)
         {
             return JsonNode.Parse(File.ReadAllText(Directory.GetFiles(Path.Combine(play.Folder, "server"))[0]));
@@ -23,7 +15,7 @@ namespace Game.Tests
         [Fact]
         public void CarouselAndTabsShowTheCentredUnit()
         {
-            using (var play = Menu("menu-carousel"))
+            using (var play = Play.Menu("menu-carousel"))
             {
                 Assert.Contains("data Main.MainPage.CurrentUnitName = MG Gunner", play.Type("click UI/Main/MainPanel/RightButton", "wait 1", "screen"));
                 string armor = play.Type("click UI/Main/MainPanel/ArmorTab", "wait 1", "screen");
@@ -35,7 +27,7 @@ namespace Game.Tests
         [Fact]
         public void UnitUpgradeCompletesAfterItsTimeAndALockedUnitRefuses()
         {
-            using (var play = Menu("menu-unit"))
+            using (var play = Play.Menu("menu-unit"))
             {
                 string upgrading = play.Type("click UI/Main/MainPanel/UpgradeButton", "click UI/UnitPopup/Upgrade", "wait 1", "screen");
                 Assert.Contains("data UnitPopup.LevelText = Upgrading to level 2", upgrading);
@@ -54,7 +46,7 @@ namespace Game.Tests
         [Fact]
         public void TrainingPaysPerUnitAndRefusesALockedUnit()
         {
-            using (var play = Menu("menu-training"))
+            using (var play = Play.Menu("menu-training"))
             {
                 string trained = play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1",
                     "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "click UI/TrainingPopup/Scroll/Soldiers/0000GE1",
@@ -71,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void TrainedCountsFollowTheServersReply()
         {
-            using (var play = Menu("menu-training-reply"))
+            using (var play = Play.Menu("menu-training-reply"))
             {
                 Assert.Contains("label UI/TrainingPopup/Title: TRAIN SOLDIERS(0/15)", play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1", "screen"));
                 string again = play.Type("click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1",
@@ -84,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void ACapturedCityLeavesTheNewMissionsAndBackClearsThem()
         {
-            using (var play = Menu("menu-new-missions"))
+            using (var play = Play.Menu("menu-new-missions"))
             {
                 string won = play.Type("click UI/Main/MainPanel/TrainSoldier", "wait 1", "click UI/TrainingPopup/Scroll/Soldiers/0000GE1", "wait 1",
                     "click UI/FirstMask/Button", "wait 2", "click UI/Main/MainPanel/PlayButton", "wait 1", "click UI/Main/MapPanel/Map/MapIcons/g1/Scout", "wait 8",
@@ -98,7 +90,7 @@ namespace Game.Tests
         [Fact]
         public void HeadquartersUpgradeWithDiamondsForTheMissingGoldRaisesItsLevel()
         {
-            using (var play = Menu("menu-workshop"))
+            using (var play = Play.Menu("menu-workshop"))
             {
                 string short_ = play.Type("click UI/Main/MainPanel/PlayButton", "wait 1",
                     "click UI/Main/MapPanel/Map/MapIcons/h", "click UI/Main/MapPanel/Map/MapIcons/h/Operate2", "wait 1",
@@ -118,7 +110,7 @@ namespace Game.Tests
         [Fact]
         public void TreasureInfoAndCollectingTheHeadquartersGold()
         {
-            using (var play = Menu("menu-collect"))
+            using (var play = Play.Menu("menu-collect"))
             {
                 string info = play.Type("click Main.ShowGoldInfo", "screen");
                 Assert.Contains("data TreasureDialog.Capacity = 4000", info);
@@ -134,7 +126,7 @@ namespace Game.Tests
         [Fact]
         public void AChestOnTheMapGivesItsGold()
         {
-            using (var play = Menu("menu-chest"))
+            using (var play = Play.Menu("menu-chest"))
             {
                 play.StopServer();
                 string file = Directory.GetFiles(Path.Combine(play.Folder, "server"))[0];

@@ -27,6 +27,27 @@ namespace Game.Tests
             StartServer();
         }
 
+        /// A new German player in the main menu (1000 gold, 500 iron, 50 diamonds, headquarters level 1).
+        public static Play Menu(string name)
+        {
+            var play = new Play(name);
+            play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
+            return play;
+        }
+
+        /// A start of the Launcher with no server (its calls are refused) and its own new data folder,
+        /// holding the phone's account file when one is given.
+        public static Session Offline(string name, string phone = null, [CallerFilePath] string source = "")
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + name);
+            if (Directory.Exists(data)) Directory.Delete(data, true);
+            Directory.CreateDirectory(data);
+            if (phone != null) File.WriteAllText(Path.Combine(data, "phone.json"), phone);
+            var session = new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..")) }));
+            session.Start();
+            return session;
+        }
+
         /// The server's players (one JSON file each) are kept over a stop and a start.
         public void StartServer(string key = "test-rpc-key")
         {

@@ -74,9 +74,8 @@ namespace Game.Tests
         [Fact]
         public void AloneThePlayerFightsTheRobotAfterTheWait()
         {
-            using (var play = new Play("pvp-robot"))
+            using (var play = Play.Menu("pvp-robot"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 play.StopServer();
                 SetPlayer(play, "Player1", 2, 1000, 50);
                 play.StartServer();
@@ -99,9 +98,8 @@ namespace Game.Tests
         [Fact]
         public void WithoutEnoughGoldAndDiamondsThePlayerIsRefused()
         {
-            using (var play = new Play("pvp-refused"))
+            using (var play = Play.Menu("pvp-refused"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 play.StopServer();
                 SetPlayer(play, "Player1", 2, 50, 0);
                 play.StartServer();
@@ -129,9 +127,8 @@ namespace Game.Tests
         [Fact]
         public void TwoLaunchersMeetInARoomAndBothShowTheResult()
         {
-            using (var play = new Play("pvp-two-players"))
+            using (var play = Play.Menu("pvp-two-players"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 using (var second = new Second(play))
                 {
                     second.Type("wait 2");

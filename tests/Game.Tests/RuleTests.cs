@@ -1,6 +1,3 @@
-using System.IO;
-using System.Runtime.CompilerServices;
-using Launcher;
 using LanExt.MiniJSON;
 using UnityEngine;
 using Xunit;
@@ -11,12 +8,9 @@ namespace Game.Tests
     /// (registered as resources by the Launcher's Scenes.Register; no server: RPCs are refused).
     public class RuleTests
     {
-        static void Boot([CallerFilePath] string source = "")
+        static void Boot()
         {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-rules");
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-            string checkout = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", ".."));
-            new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", checkout })).Start();
+            Play.Offline("rules");
             ServersTime.Inst.SetServerTime(100000);
         }
 

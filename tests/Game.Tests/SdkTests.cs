@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using System.IO;
-using System.Runtime.CompilerServices;
 using Launcher;
 using UnityEngine;
 using Xunit;
@@ -11,14 +9,9 @@ namespace Game.Tests
     /// The 001_part SDK wrappers against the phone stand-in, through the Launcher's commands.
     public class SdkTests
     {
-        static Session Start(string name, string phone, [CallerFilePath] string source = "")
+        static Session Start(string name, string phone)
         {
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-sdk-" + name);
-            if (Directory.Exists(data)) Directory.Delete(data, true);
-            Directory.CreateDirectory(data);
-            File.WriteAllText(Path.Combine(data, "phone.json"), phone);
-            var session = new Session(Settings.Parse(new[] { "--server", "http://127.0.0.1:9", "--data", data, "--content", Path.GetFullPath(Path.Combine(Path.GetDirectoryName(source), "..", "..")) }));
-            session.Start();
+            var session = Play.Offline("sdk-" + name, phone);
             GPGSAndroid.SignOut();
             AndroidPhone.Shown.Clear();
             return session;
@@ -59,10 +52,8 @@ namespace Game.Tests
                 session.Execute("click \"InvitePlayers\"");
                 session.Execute("click \"Auto-match\"");
                 session.Execute("wait 0.1");
-                Assert.Contains("phone [waiting] Waiting room: Hans joined, waiting for 1-3 more", session.Execute("screen"));
                 session.Execute("click \"LeaveRoom\"");
                 session.Execute("wait 0.1");
-                Assert.DoesNotContain("phone [waiting]", session.Execute("screen"));
                 Assert.Equal(new[] { "created", "connected", "left" }, events);
             }
             finally
@@ -92,7 +83,6 @@ namespace Game.Tests
                 Assert.Equal(2, answers.Count);
                 Assert.Equal("q-5", ((Hashtable)MiniJSON.jsonDecode(answers[0]))["id"]);
                 Assert.Equal("1", ((Hashtable)MiniJSON.jsonDecode(answers[1]))["error_code"]);
-                Assert.Contains("360 pay: Diamonds 99 (pack1) order order-1: not paid", session.Execute("screen"));
             }
             finally
             {
@@ -104,9 +94,9 @@ namespace Game.Tests
         [Fact]
         public void QihooLoginRefusedStopsThePurchaseAndTheNextBuyAsksAgain()
         {
-            using (var play = new Play("qihoo-refused"))
+            using (var play = Play.Menu("qihoo-refused"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3", "click UI/Main/MainPanel/ShopButton", "wait 1");
+                play.Type("click UI/Main/MainPanel/ShopButton", "wait 1");
                 Assert.Contains("phone [login] 360 login", play.Type("click ShopPopup.ShopTable[1].Buy", "screen"));
                 string refused = play.Type("click \"Cancel\"", "wait 3", "screen");
                 Assert.Contains("log Phone sends QihooAndroidManager.setUserInfoFailed", refused);

@@ -7,8 +7,6 @@ namespace Game.Tests
     /// The shop, the recommended unit and the recommended pack, opened from the main menu.
     public class ShopTests
     {
-        const string NewPlayer = "click Level1.Country.OnGermanyClick";
-
         /// Stops the server, changes a number in the player's file (as the payment server or an
         /// earlier play would have) and starts it again.
         static string SetPlayer(Play play, string key, int value)
@@ -25,9 +23,8 @@ namespace Game.Tests
         [Fact]
         public void ShopPurchaseFailsUnpaidAndWhenPaidTheClientFetchesTheCredit()
         {
-            using (var play = new Play("shop"))
+            using (var play = Play.Menu("shop"))
             {
-                play.Run("wait 2", NewPlayer, "wait 3");
                 string shop = play.Type("click UI/Main/MainPanel/ShopButton", "wait 1", "screen");
                 Assert.Contains("data ShopPopup.ShopTable[0].Name = Handful of Diamonds", shop);
                 Assert.Contains("data ShopPopup.ShopTable[2].Price = $9.99", shop);
@@ -53,9 +50,9 @@ namespace Game.Tests
         [Fact]
         public void PushUnitIsRefusedWithoutDiamondsAndBoughtWithThem()
         {
-            using (var play = new Play("push-unit"))
+            using (var play = Play.Menu("push-unit"))
             {
-                string refused = play.Run("wait 2", NewPlayer, "wait 3", "click Main.MainPage.OnClickPushUnit", "wait 1",
+                string refused = play.Type("click Main.MainPage.OnClickPushUnit", "wait 1",
                     "click UI/PushUnitPopup/Buy", "wait 1", "screen");
                 Assert.Contains("data PushUnitPopup.UnitInfo.UnitName = Bomber", refused);
                 Assert.Contains("data PushUnitPopup.PushUnit.PriceText = 120", refused);
@@ -72,9 +69,8 @@ namespace Game.Tests
         [Fact]
         public void PushPackPopsByItselfAfterThePushUnitAndItsPurchaseFailsUnpaid()
         {
-            using (var play = new Play("push-pack"))
+            using (var play = Play.Menu("push-pack"))
             {
-                play.Run("wait 2", NewPlayer, "wait 3");
                 string unit = play.Run("wait 4", "screen");
                 Assert.Contains("data PushUnitPopup.PushUnit.PriceText = 120", unit);
                 Assert.DoesNotContain("TitleText = Chest of Diamonds", unit);

@@ -53,9 +53,8 @@ namespace Game.Tests
         [Fact]
         public void ClaimingAnAchievementPaysItAndTheLevelItBringsUnlocksTheNextWithItsBanner()
         {
-            using (var play = new Play("social-achievement"))
+            using (var play = Play.Menu("social-achievement"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 play.StopServer();
                 SetSaved(play, "rankCredit", 250);
                 SetSaved(play, "exp", 4400);
@@ -144,9 +143,8 @@ namespace Game.Tests
         [Fact]
         public void VSRatingMarksYourBandAndBackReturnsToTheProfile()
         {
-            using (var play = new Play("social-vsrating"))
+            using (var play = Play.Menu("social-vsrating"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 string rating = play.Type("click UI/Main/MainPanel/ProfileButton", "wait 1", "click UI/ProfilePopup/VSRating", "wait 1", "screen");
                 Assert.Contains("data VSRatingPopup.VSRatingTable.Count = 5", rating);
                 Assert.Contains("data VSRatingPopup.VSRatingTable[0].IsCurrentLevel = True", rating);
@@ -161,9 +159,8 @@ namespace Game.Tests
         [Fact]
         public void SettingsSwitchTheMusicAndSoundAndKeepTheChoice()
         {
-            using (var play = new Play("social-settings"))
+            using (var play = Play.Menu("social-settings"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 var music = GameObject.Find("UI/UIBackgroundMusic").GetComponent<AudioSource>();
                 Assert.True(music.isPlaying);
                 string off = play.Type("click UI/Main/MainPanel/SettingButton", "wait 1", "click UI/SettingPopup/Music", "click UI/SettingPopup/Sound", "screen");
@@ -181,9 +178,8 @@ namespace Game.Tests
         [Fact]
         public void ChangeNameTakesThePromptsNameAndAnUnchangedNameSendsNothing()
         {
-            using (var play = new Play("social-change-name"))
+            using (var play = Play.Menu("social-change-name"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 AndroidPhone.Shown.Clear();
                 Assert.Contains("data ChangeNamePopup.UserAlias = Player1", play.Type("click UI/Main/MainPanel/ChangeNameButton", "wait 1", "screen"));
                 Assert.Contains("phone [prompt] CHANGE YOUR NAME", play.Type("click UI/ChangeNamePopup/Input", "screen"));
@@ -249,9 +245,8 @@ namespace Game.Tests
         [Fact]
         public void DailyBonusOpensItsPopupUntilTheMaskIsTapped()
         {
-            using (var play = new Play("social-daily"))
+            using (var play = Play.Menu("social-daily"))
             {
-                play.Run("wait 2", "click Level1.Country.OnGermanyClick", "wait 3");
                 MonoSingleton<PageController>.inst.ClickDailyBouns();
                 Assert.Contains("sprite UI/DailyBounsPopup/Background: DailyBouns", play.Type("wait 1", "screen"));
                 Assert.DoesNotContain("DailyBouns", play.Type("click UI/FirstMask/Button", "wait 1", "screen"));

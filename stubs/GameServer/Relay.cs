@@ -150,20 +150,6 @@ namespace GameServer
                     else Join(peer, target, false, m.GetProperty("player"));
                     break;
                 }
-                case "joinRandom":
-                {
-                    RelayRoom target = peer.InLobby ? rooms.FirstOrDefault(r => r.Version == peer.Version && r.Visible && r.Open && !r.Full) : null;
-                    if (target == null) Send(peer, Message("randomFailed", null));
-                    else Join(peer, target, false, m.GetProperty("player"));
-                    break;
-                }
-                case "leave":
-                    if (room == null) break;
-                    Leave(peer);
-                    Send(peer, Message("left", null));
-                    peer.InLobby = true;
-                    SendLobby(peer);
-                    break;
                 case "rpc":
                 {
                     if (room == null) break;

@@ -11,12 +11,6 @@ namespace UnityEngine
         public AnimationClip clip;
         public WrapMode wrapMode = WrapMode.Default;
 
-        // The state of that name; a missing clip stands for a 1 s placeholder of the art.
-        public AnimationState this[string name]
-        {
-            get { return GetState(name); }
-        }
-
         public bool isPlaying
         {
             get
@@ -30,12 +24,6 @@ namespace UnityEngine
                 }
                 return false;
             }
-        }
-
-        public bool IsPlaying(string name)
-        {
-            AnimationState s = Find(name);
-            return s != null && s.enabled;
         }
 
         public bool Play()
@@ -73,16 +61,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength)
-        {
-            Play(animation);
-        }
-
         public void Stop()
         {
             foreach (AnimationState s in m_States)
@@ -90,27 +68,6 @@ namespace UnityEngine
                 s.enabled = false;
                 s.time = 0f;
             }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = Find(name);
-            if (s != null)
-            {
-                s.enabled = false;
-                s.time = 0f;
-            }
-        }
-
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            m_States.RemoveAll(s => s.name == newName);
-            m_States.Add(new AnimationState(this, clip, newName));
-        }
-
-        public int GetClipCount()
-        {
-            return m_States.Count;
         }
 
         public IEnumerator GetEnumerator()

@@ -7,10 +7,6 @@ namespace UnityEngine
 
         public WrapMode wrapMode = WrapMode.Default;
 
-        public AnimationClip()
-        {
-        }
-
         // Placeholder clips last 1 s unless made with another length.
         public AnimationClip(string name, float length)
         {

@@ -26,11 +26,6 @@ namespace UnityEngine
             get { return m_Name; }
         }
 
-        public AnimationClip clip
-        {
-            get { return m_Clip; }
-        }
-
         public float length
         {
             get { return m_Clip.length; }
@@ -62,12 +57,6 @@ namespace UnityEngine
                 Advance();
                 m_Time = value;
             }
-        }
-
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
         }
 
         // Brings time up to now; a non-looping clip stops and rewinds at its end (ClampForever holds).

@@ -16,7 +16,6 @@ namespace UnityEngine
         }
 
         public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
         public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
         public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
         public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
@@ -38,23 +37,10 @@ namespace UnityEngine
             Encapsulate(bounds.max);
         }
 
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x && point.y >= lo.y && point.y <= hi.y && point.z >= lo.z && point.z <= hi.z;
-        }
-
         public bool Intersects(Bounds bounds)
         {
             Vector3 a0 = min, a1 = max, b0 = bounds.min, b1 = bounds.max;
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
-        }
-
-        public bool IntersectRay(Ray ray)
-        {
-            float d;
-            return IntersectRay(ray, out d);
         }
 
         // Slab test: distance along the ray to the box (0 when the origin is inside).

@@ -15,7 +15,6 @@ namespace UnityEngine
         bool m_CustomWorldToCamera;
         Matrix4x4 m_WorldToCamera;
 
-        public float depth;
         public int cullingMask = -1;
         public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 
@@ -54,18 +53,7 @@ namespace UnityEngine
             }
         }
 
-        public static int allCamerasCount
-        {
-            get { return allCameras.Length; }
-        }
-
         public bool orthographic
-        {
-            get { return m_Orthographic; }
-            set { m_Orthographic = value; }
-        }
-
-        public bool isOrthoGraphic
         {
             get { return m_Orthographic; }
             set { m_Orthographic = value; }
@@ -83,18 +71,6 @@ namespace UnityEngine
             set { m_FieldOfView = value; }
         }
 
-        public float nearClipPlane
-        {
-            get { return m_Near; }
-            set { m_Near = value; }
-        }
-
-        public float farClipPlane
-        {
-            get { return m_Far; }
-            set { m_Far = value; }
-        }
-
         // Width over height of the pixel rect unless set.
         public float aspect
         {
@@ -108,13 +84,6 @@ namespace UnityEngine
                 return h > 0f ? pixelWidth / h : 1f;
             }
             set { m_Aspect = value; }
-        }
-
-        // Normalized viewport rect on the screen.
-        public Rect rect
-        {
-            get { return m_Rect; }
-            set { m_Rect = value; }
         }
 
         public Rect pixelRect

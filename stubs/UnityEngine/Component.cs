@@ -44,6 +44,5 @@ namespace UnityEngine
         public void SendMessage(string methodName) { go.SendMessage(methodName); }
         public void SendMessage(string methodName, object value) { go.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { go.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { go.SendMessage(methodName, value, options); }
     }
 }

@@ -3,70 +3,40 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0,
-        Backspace = 8,
-        Tab = 9,
-        Return = 13,
         Escape = 27,
-        Space = 32,
         Alpha0 = 48,
         Alpha1 = 49,
         Alpha2 = 50,
         Alpha3 = 51,
-        Alpha4 = 52,
         Alpha5 = 53,
-        Alpha6 = 54,
-        Alpha7 = 55,
-        Alpha8 = 56,
-        Alpha9 = 57,
         A = 97,
         B = 98,
-        C = 99,
         D = 100,
         E = 101,
         F = 102,
         G = 103,
         H = 104,
         I = 105,
-        J = 106,
         K = 107,
         L = 108,
         M = 109,
         N = 110,
-        O = 111,
         P = 112,
-        Q = 113,
-        R = 114,
         S = 115,
         T = 116,
-        U = 117,
-        V = 118,
         W = 119,
-        X = 120,
-        Y = 121,
-        Z = 122,
-        Delete = 127,
-        UpArrow = 273,
         DownArrow = 274,
         RightArrow = 275,
         LeftArrow = 276,
-        RightShift = 303,
-        LeftShift = 304,
-        RightControl = 305,
-        LeftControl = 306,
-        Mouse0 = 323,
-        Mouse1 = 324,
-        Mouse2 = 325
+        LeftShift = 304
     }
 
     public enum WrapMode
     {
         Once = 1,
         Loop = 2,
-        PingPong = 4,
         Default = 0,
-        ClampForever = 8,
-        Clamp = 1
+        ClampForever = 8
     }
 
     public enum Space
@@ -83,30 +53,19 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        OSXWebPlayer = 3,
-        OSXDashboardPlayer = 4,
-        WindowsWebPlayer = 5,
-        WindowsEditor = 7,
-        IPhonePlayer = 8,
-        Android = 11,
-        LinuxPlayer = 13
+        Android = 11
     }
 
     public enum FontStyle
     {
         Normal = 0,
         Bold = 1,
-        Italic = 2,
         BoldAndItalic = 3
     }
 
     public enum LogType
     {
         Error = 0,
-        Assert = 1,
         Warning = 2,
         Log = 3,
         Exception = 4
@@ -115,15 +74,12 @@ namespace UnityEngine
     public enum NetworkReachability
     {
         NotReachable = 0,
-        ReachableViaCarrierDataNetwork = 1,
         ReachableViaLocalAreaNetwork = 2
     }
 
     public enum ThreadPriority
     {
         Low = 0,
-        BelowNormal = 1,
-        Normal = 2,
         High = 4
     }
 
@@ -140,9 +96,6 @@ namespace UnityEngine
 
     public enum TextureFormat
     {
-        Alpha8 = 1,
-        RGB24 = 3,
-        RGBA32 = 4,
         ARGB32 = 5
     }
 
@@ -157,7 +110,6 @@ namespace UnityEngine
 
     public enum ParticleSystemSimulationSpace
     {
-        Local = 0,
-        World = 1
+        Local = 0
     }
 }

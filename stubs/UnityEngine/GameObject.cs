@@ -71,12 +71,6 @@ namespace UnityEngine
             get { return selfActive && (t.parent == null || t.parent.gameObject.activeInHierarchy); }
         }
 
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
-        }
-
         public void SetActive(bool value)
         {
             if (selfActive == value) return;
@@ -130,8 +124,7 @@ namespace UnityEngine
         public Component AddComponent(Type componentType)
         {
             foreach (RequireComponent need in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { need.m_Type0, need.m_Type1, need.m_Type2 })
-                    if (t != null && GetComponent(t) == null) AddComponent(t);
+                if (need.m_Type0 != null && GetComponent(need.m_Type0) == null) AddComponent(need.m_Type0);
             Component c = (Component)Activator.CreateInstance(componentType, true);
             Attach(c);
             if (inScene && activeInHierarchy) EngineHost.Activate(c);

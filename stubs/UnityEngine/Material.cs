@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> m_Colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
         readonly Dictionary<string, Texture> m_Textures = new Dictionary<string, Texture>();
         readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
         internal bool isInstance;
@@ -25,21 +24,8 @@ namespace UnityEngine
             shader = source.shader;
             renderQueue = source.renderQueue;
             m_Colors = new Dictionary<string, Color>(source.m_Colors);
-            m_Floats = new Dictionary<string, float>(source.m_Floats);
             m_Textures = new Dictionary<string, Texture>(source.m_Textures);
             m_Offsets = new Dictionary<string, Vector2>(source.m_Offsets);
-        }
-
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
         }
 
         public Vector2 mainTextureOffset
@@ -57,17 +43,6 @@ namespace UnityEngine
         {
             Color c;
             return m_Colors.TryGetValue(propertyName, out c) ? c : Color.white;
-        }
-
-        public void SetFloat(string propertyName, float value)
-        {
-            m_Floats[propertyName] = value;
-        }
-
-        public float GetFloat(string propertyName)
-        {
-            float f;
-            return m_Floats.TryGetValue(propertyName, out f) ? f : 0f;
         }
 
         public void SetTexture(string propertyName, Texture texture)

@@ -10,23 +10,5 @@ namespace UnityEngine
             get { return m_Mesh; }
             set { m_Mesh = value; }
         }
-
-        // Unity makes the filter's own copy on first use.
-        public Mesh mesh
-        {
-            get
-            {
-                if (m_Mesh == null)
-                {
-                    m_Mesh = new Mesh();
-                }
-                else if (!m_Mesh.isInstance)
-                {
-                    m_Mesh = m_Mesh.Copy();
-                }
-                return m_Mesh;
-            }
-            set { m_Mesh = value; }
-        }
     }
 }

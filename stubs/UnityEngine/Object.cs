@@ -12,7 +12,6 @@ namespace UnityEngine
         int instanceId = ++nextId;
         string objectName = "";
         internal bool isDestroyed;
-        internal bool destroyQueued;
 
         public virtual string name
         {
@@ -79,11 +78,6 @@ namespace UnityEngine
         {
             if (IsNull(obj)) return;
             EngineHost.DestroyNow(obj);
-        }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets)
-        {
-            DestroyImmediate(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

@@ -8,55 +8,14 @@ namespace UnityEngine
         public const int IgnoreRaycastLayer = 1 << 2;
         public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 
-        public static bool Raycast(Vector3 origin, Vector3 direction)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, float.PositiveInfinity, DefaultRaycastLayers);
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance)
-        {
-            return Raycast(new Ray(origin, direction), out hitInfo, distance, DefaultRaycastLayers);
-        }
-
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance, int layerMask)
         {
             return Raycast(new Ray(origin, direction), out hitInfo, distance, layerMask);
-        }
-
-        public static bool Raycast(Ray ray)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, distance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, float distance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(ray, out hit, distance, layerMask);
         }
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo)

@@ -48,7 +48,6 @@ namespace UnityEngine
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static string GetString(string key) { return GetString(key, ""); }
 
         public static int GetInt(string key, int defaultValue)

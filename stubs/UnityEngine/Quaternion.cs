@@ -28,14 +28,6 @@ namespace UnityEngine
             set { this = Euler(value); }
         }
 
-        public void Set(float newX, float newY, float newZ, float newW)
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
         public static Quaternion Euler(float x, float y, float z)
         {
             // Unity applies Z first, then X, then Y: q = qy * qx * qz.

@@ -65,19 +65,5 @@ namespace UnityEngine
                 return v;
             }
         }
-
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                Vector3 v;
-                do
-                {
-                    v = insideUnitSphere;
-                }
-                while (v.sqrMagnitude < 1e-6f);
-                return v.normalized;
-            }
-        }
     }
 }

@@ -19,19 +19,10 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public Rect(Rect source)
-        {
-            this = source;
-        }
-
         public float x { get { return m_XMin; } set { m_XMin = value; } }
         public float y { get { return m_YMin; } set { m_YMin = value; } }
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
-        public float left { get { return m_XMin; } }
-        public float right { get { return m_XMin + m_Width; } }
-        public float top { get { return m_YMin; } }
-        public float bottom { get { return m_YMin + m_Height; } }
 
         public float xMin
         {
@@ -57,40 +48,9 @@ namespace UnityEngine
             set { m_Height = value - m_YMin; }
         }
 
-        public Vector2 center
-        {
-            get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-            set { m_XMin = value.x - m_Width / 2f; m_YMin = value.y - m_Height / 2f; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2(m_XMin, m_YMin); }
-            set { m_XMin = value.x; m_YMin = value.y; }
-        }
-
-        public Vector2 size
-        {
-            get { return new Vector2(m_Width, m_Height); }
-            set { m_Width = value.x; m_Height = value.y; }
-        }
-
-        public void Set(float left, float top, float width, float height)
-        {
-            m_XMin = left;
-            m_YMin = top;
-            m_Width = width;
-            m_Height = height;
-        }
-
         public bool Contains(Vector2 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return Contains(new Vector2(point.x, point.y));
         }
 
         public static bool operator ==(Rect lhs, Rect rhs)

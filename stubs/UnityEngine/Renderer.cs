@@ -43,23 +43,6 @@ namespace UnityEngine
             set { sharedMaterial = value; }
         }
 
-        public Material[] materials
-        {
-            get
-            {
-                for (int i = 0; i < m_Materials.Length; i++)
-                {
-                    if (m_Materials[i] != null && !m_Materials[i].isInstance)
-                    {
-                        m_Materials[i] = new Material(m_Materials[i]);
-                        m_Materials[i].isInstance = true;
-                    }
-                }
-                return (Material[])m_Materials.Clone();
-            }
-            set { sharedMaterials = value; }
-        }
-
         // The drawn mesh's box in world space (a point at the object when there is no mesh).
         public Bounds bounds
         {

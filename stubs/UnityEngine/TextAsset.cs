@@ -13,10 +13,6 @@ namespace UnityEngine
             this.data = data ?? new byte[0];
         }
 
-        public TextAsset() : this("", null)
-        {
-        }
-
         public string text
         {
             get { return Encoding.UTF8.GetString(data); }

@@ -11,11 +11,6 @@ namespace UnityEngine
         int m_Height;
         Color[] m_Pixels;
 
-        public Texture2D(int width, int height)
-        {
-            Allocate(width, height);
-        }
-
         public Texture2D(int width, int height, TextureFormat format, bool mipmap)
         {
             Allocate(width, height);
@@ -39,12 +34,6 @@ namespace UnityEngine
             m_Width = Math.Max(0, w);
             m_Height = Math.Max(0, h);
             m_Pixels = new Color[m_Width * m_Height];
-        }
-
-        public bool Resize(int width, int height)
-        {
-            Allocate(width, height);
-            return true;
         }
 
         public void SetPixel(int x, int y, Color color)
@@ -80,17 +69,6 @@ namespace UnityEngine
                 throw new ArgumentException("Array size must be at least width*height");
             }
             m_Pixels = (Color[])colors.Clone();
-        }
-
-        public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-        {
-            for (int j = 0; j < blockHeight; j++)
-            {
-                for (int i = 0; i < blockWidth; i++)
-                {
-                    m_Pixels[(y + j) * m_Width + x + i] = colors[j * blockWidth + i];
-                }
-            }
         }
 
         // Nothing is drawn here, so the screen reads as opaque black.

@@ -172,11 +172,6 @@ namespace UnityEngine
             Translate(new Vector3(x, y, z), Space.Self);
         }
 
-        public void Translate(float x, float y, float z, Space relativeTo)
-        {
-            Translate(new Vector3(x, y, z), relativeTo);
-        }
-
         public void Rotate(Vector3 eulerAngles)
         {
             Rotate(eulerAngles, Space.Self);

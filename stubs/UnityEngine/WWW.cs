@@ -97,11 +97,8 @@ namespace UnityEngine
                 return BitConverter.ToString(sha.ComputeHash(Encoding.UTF8.GetBytes(s))).Replace("-", "");
         }
 
-        public string url { get { return requestUrl; } }
         public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
         public string error { get { return failure; } }
-        public byte[] bytes { get { return body; } }
         public string text { get { return Encoding.UTF8.GetString(body); } }
         public ThreadPriority threadPriority { get; set; }
 

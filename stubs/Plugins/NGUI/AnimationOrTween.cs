@@ -4,12 +4,6 @@ namespace AnimationOrTween
     public enum Trigger
     {
         OnClick,
-        OnHover,
-        OnPress,
-        OnHoverTrue,
-        OnHoverFalse,
-        OnPressTrue,
-        OnPressFalse,
     }
 
     public enum Direction
@@ -23,13 +17,11 @@ namespace AnimationOrTween
     {
         DoNothing = 0,
         EnableThenPlay,
-        IgnoreDisabledState,
     }
 
     public enum DisableCondition
     {
         DisableAfterReverse = -1,
         DoNotDisable = 0,
-        DisableAfterForward = 1,
     }
 }

@@ -19,12 +19,6 @@ public class EventDelegate
         mCallback = call;
     }
 
-    public EventDelegate(MonoBehaviour target, string methodName)
-    {
-        this.target = target;
-        this.methodName = methodName;
-    }
-
     /// <summary>
     /// The callback; a scene's target and method name (any access) are looked up once.
     /// </summary>

@@ -9,7 +9,6 @@ using UnityEngine;
 public class InvBaseItem
 {
     public int id16;
-    public string name;
     public int minItemLevel = 1;
     public int maxItemLevel = 50;
 }
@@ -40,16 +39,13 @@ public class InvGameItem
     public int itemLevel = 1;
 
     private readonly int mBaseItemID;
-    private readonly InvBaseItem mBaseItem;
 
     public InvGameItem(int id, InvBaseItem bi)
     {
         mBaseItemID = id;
-        mBaseItem = bi;
     }
 
     public int baseItemID { get { return mBaseItemID; } }
-    public InvBaseItem baseItem { get { return mBaseItem; } }
 }
 
 /// <summary>

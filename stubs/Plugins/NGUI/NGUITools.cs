@@ -98,13 +98,9 @@ public static class NGUITools
     }
 
     /// <summary>
-    /// After a move in the tree, the widgets under go find their panel again.
+    /// After a move in the tree NGUI finds the widgets' panels again; no widget keeps its panel here.
     /// </summary>
     public static void MarkParentAsChanged(GameObject go)
     {
-        if (go == null)
-            return;
-        foreach (UIWidget w in go.GetComponentsInChildren<UIWidget>(true))
-            w.ParentHasChanged();
     }
 }

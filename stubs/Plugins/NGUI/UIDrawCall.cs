@@ -7,6 +7,5 @@ public class UIDrawCall : MonoBehaviour
     {
         None,
         SoftClip,
-        ConstrainButDontClip,
     }
 }

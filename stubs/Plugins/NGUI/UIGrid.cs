@@ -7,7 +7,6 @@ public class UIGrid : UIWidgetContainer
     public enum Arrangement
     {
         Horizontal,
-        Vertical,
     }
 
     public Arrangement arrangement = Arrangement.Horizontal;

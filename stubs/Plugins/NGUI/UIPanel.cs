@@ -15,8 +15,6 @@ public class UIPanel : MonoBehaviour
     /// </summary>
     public Vector2 clipOffset;
 
-    public float alpha = 1f;
-
     /// <summary>
     /// Centre of what the panel shows, in world space.
     /// </summary>

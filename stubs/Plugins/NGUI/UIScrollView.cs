@@ -4,8 +4,6 @@ using UnityEngine;
 public class UIScrollView : MonoBehaviour
 {
     private UIPanel mPanel;
-    private bool mCalculatedBounds;
-    private Bounds mBounds;
 
     public UIPanel panel
     {
@@ -18,39 +16,10 @@ public class UIScrollView : MonoBehaviour
     }
 
     /// <summary>
-    /// Box around the widgets under the scroll view, in its own space.
-    /// </summary>
-    public Bounds bounds
-    {
-        get
-        {
-            if (!mCalculatedBounds)
-            {
-                mCalculatedBounds = true;
-                mBounds = new Bounds(Vector3.zero, Vector3.zero);
-                bool first = true;
-                foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
-                {
-                    Vector3 c = transform.InverseTransformPoint(w.transform.position);
-                    Bounds b = new Bounds(c, new Vector3(w.width, w.height, 0f));
-                    if (first)
-                        mBounds = b;
-                    else
-                        mBounds.Encapsulate(b);
-                    first = false;
-                }
-            }
-            return mBounds;
-        }
-    }
-
-    /// <summary>
-    /// The content changed: the bounds are found again when next asked for.
+    /// The content changed; no bounds are kept here to find again.
     /// </summary>
     public void UpdateScrollbars(bool recalculateBounds)
     {
-        if (recalculateBounds)
-            mCalculatedBounds = false;
     }
 
     /// <summary>

@@ -6,10 +6,6 @@ public class UISprite : UIWidget
     public enum Type
     {
         Simple,
-        Sliced,
-        Tiled,
-        Filled,
-        Advanced,
     }
 
     public string spriteName;

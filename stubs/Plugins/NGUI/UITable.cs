@@ -7,7 +7,6 @@ public class UITable : UIWidgetContainer
     public enum Direction
     {
         Down,
-        Up,
     }
 
     /// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UIWidget: the base of everything drawn (size, colour, depth); nothing is drawn here.
+// Stand-in for NGUI's UIWidget: the base of everything drawn (size, colour); nothing is drawn here.
 using UnityEngine;
 
 public class UIWidget : MonoBehaviour
@@ -6,20 +6,11 @@ public class UIWidget : MonoBehaviour
     [SerializeField] private Color mColor = Color.white;
     [SerializeField] private int mWidth = 100;
     [SerializeField] private int mHeight = 100;
-    [SerializeField] private int mDepth = 0;
-
-    private UIPanel mPanel;
 
     public Color color
     {
         get { return mColor; }
         set { mColor = value; }
-    }
-
-    public float alpha
-    {
-        get { return mColor.a; }
-        set { mColor.a = value; }
     }
 
     public int width
@@ -34,33 +25,9 @@ public class UIWidget : MonoBehaviour
         set { mHeight = Mathf.Max(2, value); }
     }
 
-    public int depth
-    {
-        get { return mDepth; }
-        set { mDepth = value; }
-    }
-
     public Vector2 localSize
     {
         get { return new Vector2(mWidth, mHeight); }
-    }
-
-    /// <summary>
-    /// The panel this widget is drawn by: the nearest one up the tree (found again after a move).
-    /// </summary>
-    public UIPanel panel
-    {
-        get
-        {
-            if (mPanel == null)
-                mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
-            return mPanel;
-        }
-    }
-
-    public void ParentHasChanged()
-    {
-        mPanel = null;
     }
 
     /// <summary>

@@ -17,7 +17,6 @@ public enum PeerState
     ConnectedToGameserver,
     Joining,
     Joined,
-    Leaving,
     Disconnected
 }
 
@@ -30,15 +29,11 @@ public enum ConnectionState
 
 public enum PhotonLogLevel
 {
-    ErrorsOnly,
-    Informational,
-    Full
+    ErrorsOnly
 }
 
 public enum ViewSynchronization
 {
     Off,
-    ReliableDeltaCompressed,
-    Unreliable,
-    UnreliableOnChange
+    Unreliable
 }

@@ -228,29 +228,6 @@ public static class PhotonNetwork
         });
     }
 
-    public static void JoinRandomRoom()
-    {
-        if (!ReadyForRoom("JoinRandomRoom")) return;
-        state = PeerState.Joining;
-        Hashtable playerProps = localPlayer.customProperties;
-        wire.Send("joinRandom", w =>
-        {
-            w.WritePropertyName("player");
-            PhotonCodec.Write(w, playerProps);
-        });
-    }
-
-    public static void LeaveRoom()
-    {
-        if (currentRoom == null || wire == null)
-        {
-            Debug.LogWarning("LeaveRoom() failed: not in a room.");
-            return;
-        }
-        state = PeerState.Leaving;
-        wire.Send("leave", null);
-    }
-
     // The master client asks the relay to drop the player's connection.
     public static void CloseConnection(PhotonPlayer kickPlayer)
     {
@@ -449,7 +426,7 @@ public static class PhotonNetwork
                 break;
             case "lobby":
                 roomList = ReadRoomList(m.GetProperty("rooms"));
-                if (state == PeerState.Connected || state == PeerState.Leaving)
+                if (state == PeerState.Connected)
                 {
                     state = PeerState.JoinedLobby;
                     SendMonoMessage("OnJoinedLobby", null);
@@ -472,14 +449,6 @@ public static class PhotonNetwork
                 state = PeerState.JoinedLobby;
                 Debug.LogWarning("Photon: join room failed: " + m.GetProperty("msg").GetString());
                 SendMonoMessage("OnPhotonJoinRoomFailed", null);
-                break;
-            case "randomFailed":
-                state = PeerState.JoinedLobby;
-                SendMonoMessage("OnPhotonRandomJoinFailed", null);
-                break;
-            case "left":
-                LeftRoomCleanup();
-                SendMonoMessage("OnLeftRoom", null);
                 break;
             case "enter":
             {

@@ -6,7 +6,6 @@ public class RoomInfo
 {
     protected string nameField;
     protected bool openField;
-    protected bool visibleField;
     protected int maxPlayersField;
     protected int playerCountField;
     protected Hashtable customPropertiesField;
@@ -15,7 +14,6 @@ public class RoomInfo
     {
         nameField = r.GetProperty("name").GetString();
         openField = r.GetProperty("open").GetBoolean();
-        visibleField = r.GetProperty("visible").GetBoolean();
         maxPlayersField = r.GetProperty("max").GetInt32();
         playerCountField = r.GetProperty("count").GetInt32();
         customPropertiesField = PhotonCodec.ReadTable(r.GetProperty("props"));
@@ -29,16 +27,6 @@ public class RoomInfo
     public bool open
     {
         get { return openField; }
-    }
-
-    public bool visible
-    {
-        get { return visibleField; }
-    }
-
-    public int maxPlayers
-    {
-        get { return maxPlayersField; }
     }
 
     public virtual int playerCount
@@ -59,13 +47,8 @@ public class RoomInfo
 
 public class Room : RoomInfo
 {
-    readonly string[] lobbyProperties;
-
     internal Room(JsonElement r) : base(r)
     {
-        JsonElement lobby = r.GetProperty("lobby");
-        lobbyProperties = new string[lobby.GetArrayLength()];
-        for (int i = 0; i < lobbyProperties.Length; i++) lobbyProperties[i] = lobby[i].GetString();
     }
 
     public new bool open
@@ -82,11 +65,6 @@ public class Room : RoomInfo
     public override int playerCount
     {
         get { return PhotonNetwork.playerList.Length; }
-    }
-
-    public string[] propertiesListedInLobby
-    {
-        get { return lobbyProperties; }
     }
 
     // Merges the given properties (a null value removes one) and sends them to the others.

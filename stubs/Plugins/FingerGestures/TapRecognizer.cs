@@ -18,7 +18,7 @@ public class TapRecognizer : MonoBehaviour
     {
         if (gesture is TapGesture)
         {
-            SendMessage("OnTap", gesture, SendMessageOptions.DontRequireReceiver);
+            gameObject.SendMessage("OnTap", gesture, SendMessageOptions.DontRequireReceiver);
         }
     }
 }

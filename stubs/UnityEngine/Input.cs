@@ -5,14 +5,12 @@ namespace UnityEngine
 {
     public struct Touch
     {
-        internal int id;
         internal Vector2 pos;
         internal Vector2 delta;
         internal TouchPhase touchPhase;
 
         public Vector2 position { get { return pos; } }
         public TouchPhase phase { get { return touchPhase; } }
-        public float deltaTime { get { return Time.deltaTime; } }
     }
 
     public static class Input
@@ -70,7 +68,7 @@ namespace UnityEngine
             List<Touch> next = new List<Touch>();
             for (int i = 0; i < touchWanted.Length; i++)
             {
-                Touch t = new Touch { id = i, pos = touchWanted[i], touchPhase = TouchPhase.Began };
+                Touch t = new Touch { pos = touchWanted[i], touchPhase = TouchPhase.Began };
                 if (i < touchList.Length && touchList[i].touchPhase != TouchPhase.Ended && touchList[i].touchPhase != TouchPhase.Canceled)
                 {
                     t.delta = t.pos - touchList[i].pos;
@@ -80,7 +78,7 @@ namespace UnityEngine
             }
             for (int i = touchWanted.Length; i < touchList.Length; i++)
                 if (touchList[i].touchPhase != TouchPhase.Ended)
-                    next.Add(new Touch { id = i, pos = touchList[i].pos, touchPhase = TouchPhase.Ended });
+                    next.Add(new Touch { pos = touchList[i].pos, touchPhase = TouchPhase.Ended });
             touchList = next.ToArray();
         }
 

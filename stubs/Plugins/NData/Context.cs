@@ -13,7 +13,6 @@ namespace EZData
     {
         Property FindProperty(string path);
         Delegate FindCommand(string path);
-        Collection FindCollection(string path);
         /// <summary>
         /// Every bound value under this context, as dotted path and value ("Table[0].Name").
         /// </summary>
@@ -24,7 +23,6 @@ namespace EZData
     {
         public Property FindProperty(string path) { return ContextPath.FindProperty(this, path, null); }
         public Delegate FindCommand(string path) { return ContextPath.FindCommand(this, path, null); }
-        public Collection FindCollection(string path) { return ContextPath.FindCollection(this, path, null); }
         public List<KeyValuePair<string, object>> ListValues() { return ContextPath.ListValues(this); }
     }
 

@@ -13,7 +13,6 @@ namespace EZData
     {
         public Property FindProperty(string path) { return ContextPath.FindProperty(this, path, null); }
         public Delegate FindCommand(string path) { return ContextPath.FindCommand(this, path, null); }
-        public Collection FindCollection(string path) { return ContextPath.FindCollection(this, path, null); }
         public List<KeyValuePair<string, object>> ListValues() { return ContextPath.ListValues(this); }
     }
 }

@@ -119,9 +119,10 @@ namespace Launcher
                     operate.gameObject.SetActive(false);
                     button.operates[i] = operate;
                 }
-                // The star ScoutBtnManager shows and plays on a captured city or an upgraded workshop.
+                // The star ScoutBtnManager shows and plays on a captured city ("Victory") or an
+                // upgraded workshop (its default clip, a blank placeholder).
                 var star = UiKit.Make("StarAnim", icon.transform);
-                star.AddComponent<Animation>();
+                star.AddComponent<Animation>().clip = new AnimationClip("Star", 1f);
                 UiKit.Sprite(star.transform, "Star", "Star");
                 star.SetActive(false);
                 if (id.Length > 1 && char.IsDigit(id[1]))

@@ -140,6 +140,7 @@ public class BattleManager
 
     public void PrepareNetBattle(GameController.NetworkMode _networkMode, BattleSite _localBattaleSite)
     {
+        ExpeditionaryUnitManager.Inst.Conscription();
         PrepareNetBattle(_networkMode);
         //Prepare Common Battle Data
         SetLocalBattleSite(_localBattaleSite);

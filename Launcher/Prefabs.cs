@@ -1,6 +1,7 @@
 // The prefabs the code loads with Resources.Load, built in code with the project's real components
 // and the named children and clips the code looks up; art is a blank placeholder.
 using System;
+using System.Linq;
 using System.Reflection;
 using SmoothMoves;
 using UnityEngine;
@@ -300,7 +301,8 @@ namespace Launcher
         }
     }
 
-    /// The placeholder art of a health bar: its owner's code, side, health, state and object name as text.
+    /// The placeholder art of a health bar: its owner's code, side, health, state, object name and
+    /// playing clip as text.
     public class HealthText : MonoBehaviour
     {
         public UILabel label;
@@ -317,10 +319,18 @@ namespace Launcher
             {
                 if (unit != null && unit.HealthBar == bar)
                 {
-                    return unit.UnitCode + " " + side + " hp " + Mathf.CeilToInt(unit.Health) + "/" + Mathf.CeilToInt(unit.MaxHealth) + " " + unit.CurState + " x " + Mathf.RoundToInt(unit.transform.position.x) + " object " + unit.name;
+                    return unit.UnitCode + " " + side + " hp " + Mathf.CeilToInt(unit.Health) + "/" + Mathf.CeilToInt(unit.MaxHealth) + " " + unit.CurState + " x " + Mathf.RoundToInt(unit.transform.position.x) + " object " + unit.name + Playing(unit);
                 }
             }
             return null;
+        }
+
+        // " playing CLIP": the bone-animation clip the unit plays.
+        static string Playing(BasicUnit unit)
+        {
+            BoneAnimation anim = unit.GetComponentInChildren<BoneAnimation>();
+            AnimationStateSM state = anim != null ? anim.Cast<AnimationStateSM>().FirstOrDefault(s => s.enabled) : null;
+            return state != null ? " playing " + state.name : string.Empty;
         }
     }
 }

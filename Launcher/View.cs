@@ -16,7 +16,7 @@ namespace Launcher
             sb.AppendLine("scene: " + Application.loadedLevelName + "  time: " + Time.time.ToString("0.0"));
             foreach (UILabel label in Active<UILabel>())
             {
-                if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("label " + PathOf(label.transform) + ": " + label.text + Playing(label.transform.parent));
+                if (!string.IsNullOrEmpty(label.text)) sb.AppendLine("label " + PathOf(label.transform) + ": " + label.text);
             }
             foreach (UISprite sprite in Active<UISprite>())
             {
@@ -102,17 +102,6 @@ namespace Launcher
             if (label == null) return "nothing at " + path;
             label.text = text;
             return "typed " + text;
-        }
-
-        /// A unit's health bar: " playing CLIP", the bone-animation clip its unit plays.
-        static string Playing(Transform bar)
-        {
-            HealthBar2D healthBar = bar != null ? bar.GetComponent<HealthBar2D>() : null;
-            if (healthBar == null || UnitManager2D.Instance == null) return string.Empty;
-            BasicUnit unit = UnitManager2D.Instance.UnitListA.Concat(UnitManager2D.Instance.UnitListB).FirstOrDefault(u => u != null && u.HealthBar == healthBar);
-            SmoothMoves.BoneAnimation anim = unit != null ? unit.GetComponentInChildren<SmoothMoves.BoneAnimation>() : null;
-            SmoothMoves.AnimationStateSM state = anim != null ? anim.Cast<SmoothMoves.AnimationStateSM>().FirstOrDefault(s => s.enabled) : null;
-            return state != null ? " playing " + state.name : string.Empty;
         }
 
         static IEnumerable<T> Active<T>() where T : Component

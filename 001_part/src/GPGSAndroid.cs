@@ -44,12 +44,13 @@ public class GPGSAndroid
       return null;
     GPGPlayer result = new GPGPlayer();
 
-    // The Java player object is not disposed here, and its three getters are called across JNI.
-    AndroidJavaObject plyaer = _plugin.Call<AndroidJavaObject>("UnityCallGetPlayerInfo");
+    // The Java player object is disposed once its three getters are called across JNI.
+    using (AndroidJavaObject plyaer = _plugin.Call<AndroidJavaObject>("UnityCallGetPlayerInfo")) {
 
-    result.playerName         = plyaer.Call<String>("getDisplayName");
-    result.playerId           = plyaer.Call<String>("getPlayerId");
-    result.retrievedTimestamp = plyaer.Call<long>("getRetrievedTimestamp");
+      result.playerName         = plyaer.Call<String>("getDisplayName");
+      result.playerId           = plyaer.Call<String>("getPlayerId");
+      result.retrievedTimestamp = plyaer.Call<long>("getRetrievedTimestamp");
+    }
 
     return result;
   }

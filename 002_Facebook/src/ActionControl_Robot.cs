@@ -44,6 +44,7 @@ public class ActionControl_Robot : MonoBehaviour {
 		UnitManager2D.UnitStartedEndEvent -= UnitStarted;
 		UnitManager2D.UnitDestroyEvent -= OnUnitDestroy;
 		UnitManager2D.UnitBeAttackEvent -= UnitBeAttack;
+		Messenger.RemoveListener("GameEndEvent", OnGameEnd);
 		Defence.DefenceDestroyEvt -= OnDefenceDestroy;
 		Messenger<string, Vector3>.RemoveListener("PlayerCreateSupport", OnPlayerCreateSupport);
 		Messenger<bool>.RemoveListener("BuildTower", BuildTower);
@@ -960,7 +961,6 @@ public class ActionControl_Robot : MonoBehaviour {
 	/// </summary>
 	private void OnGameEnd()
 	{
-		Messenger.RemoveListener("GameEndEvent", OnGameEnd);
 		// Only this component is destroyed. OnDestroy then unsubscribes the events.
 		Destroy(this);
 	}

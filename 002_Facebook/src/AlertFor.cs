@@ -209,8 +209,9 @@ public class AlertFor : Singleton<AlertFor>
         {
             if (callback != null)
             {
-                callback();
+                System.Action pending = callback;
                 callback = null;
+                pending();
             }
         }
     }

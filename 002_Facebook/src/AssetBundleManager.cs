@@ -27,6 +27,8 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
             if (www.error != null)
             {
                 Debug.LogError(www.error);
+                StartCoroutine(Init());
+                yield break;
             }
             else
             {
@@ -111,6 +113,11 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
             yield return StartCoroutine(AssetBundleUtils.DownloadAssetBundle(url, version));
             Debug.Log(Time.realtimeSinceStartup);
             AssetBundle ab = AssetBundleUtils.GetAssetBundle(url, version);
+            if (ab == null)
+            {
+                StartCoroutine(DownLoadConfigAssetBundle());
+                yield break;
+            }
             Util.SetConfigAssetBundle(ab);
             
             progress += perProgress;

@@ -233,7 +233,7 @@ public class BattleSceneLoader : MonoBehaviour {
     void LoadSecene() {
         BattleUnitsConfig hasBattleUnitsConfig = GameObject.FindObjectOfType(typeof(BattleUnitsConfig)) as BattleUnitsConfig;
         // A BattleUnitsConfig already in the scene means the battle scene is present, so no scene
-        // is loaded and isDone stays false.
+        // is loaded and loading completes at once.
         if (hasBattleUnitsConfig == null)
         {
             string sceneName = "g1";
@@ -258,6 +258,11 @@ public class BattleSceneLoader : MonoBehaviour {
             }
             
             StartCoroutine(_LoadScene(sceneName));
+        }
+        else
+        {
+            progress = 1;
+            isDone = true;
         }
 
     }

@@ -58,6 +58,10 @@ public class Chests : MonoBehaviourContext
         foreach (var chest in chests)
             NGUITools.SetActive(chest, false);
 
+        Chest1 = null;
+        Chest2 = null;
+        Chest3 = null;
+
         foreach (var item in ChestManager.inst.chests)
         {
             if (Chest1 == null || Chest1.ChestId == item.ChestId)

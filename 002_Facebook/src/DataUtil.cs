@@ -277,9 +277,9 @@ public class DataUtil
 
 	public static int CeilSecondsToMinutes(double _seconds)
 	{
-		// This adds a full minute instead of rounding up: 120 seconds gives 3, 90 gives 2, 0 gives
-		// 1.
-		return (int)((_seconds + 60.0) / 60.0);
+		// This rounds up to whole minutes: 120 seconds gives 2, 90 gives 2, 0 gives
+		// 0.
+		return (int)Math.Ceiling(_seconds / 60.0);
 	}
 
 	public static int ComparerUnitCode(string _c1, string _c2)

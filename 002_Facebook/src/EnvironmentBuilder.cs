@@ -113,9 +113,8 @@ public class EnvironmentBuilder : MonoBehaviour
 			{
 				Vector3 vv = gauze.position;
 				vv.z = 0;
-				// This writes the area's position again, with the gauze's x and y, so the area
-				// ends up at the gauze's x/y with z=0.
-				area.transform.position = vv;
+				// This writes the area's position again, keeping its own x and y with z=0.
+				area.transform.position = v;
 
 				vv.z = ICON_GAUZE_Z;
 				gauze.position = vv;

@@ -6,7 +6,7 @@ public class FighterAircraft : GeneralAircraft
     protected override IEnumerator _Fire(int _fireCoroutineID)
     {
         float deltaY = 10.5f;//火箭弹的偏移量
-        float oriY = targetPoint.y - 10.5f;
+        float oriY = targetPoint.y;
         Vector3 tarPos;
         if (FaceDirection == UnitDirection.RIGHT)
         {

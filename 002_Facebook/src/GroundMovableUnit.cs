@@ -508,7 +508,9 @@ public class GroundMovableUnit : MovableUnit
         }
         // Despite the name, CalcSqrtScanRange is compared with squared distances here and below.
         float _scanRange = CalcSqrtScanRange();
-        if ((_targetUnit.transform.position - pos).sqrMagnitude > _scanRange)
+        Vector3 tarOffset = _targetUnit.transform.position - pos;
+        tarOffset.z = 0f;
+        if (tarOffset.sqrMagnitude > _scanRange)
         {
             return false;
         }
@@ -561,14 +563,14 @@ public class GroundMovableUnit : MovableUnit
             if (sqrtDist <= _sqrtScanRange)
             {
                 // The first hit, or a soldier replacing armor, wins outright; after that only a
-                // closer unit replaces it. A soldier found after another soldier is kept only if
-                // nearer.
+                // closer unit replaces it, and armor never replaces a soldier. A soldier found
+                // after another soldier is kept only if nearer.
                 if (ShoudChangeTarget(_target, _unit))
                 {
                     minSqrtDist = sqrtDist;
                     _target = _unit;
                 }
-                else if (sqrtDist < minSqrtDist)
+                else if (sqrtDist < minSqrtDist && !ShoudChangeTarget(_unit, _target))
                 {
                     minSqrtDist = sqrtDist;
                     _target = _unit;

@@ -362,6 +362,7 @@ public class GroundMoveComponent2 : MoveComponent2D
         pathType = MovePathType.Setted;
         base.SetPathPoints(_points);
         pathPoints.Clear();
+        nextWaypointIndex = 0;
         foreach (Vector3 var in _points)
         {
             AddPoint2PathPoints(var);
@@ -406,9 +407,9 @@ public class GroundMoveComponent2 : MoveComponent2D
     /// <returns>The next way point.</returns>
     public override Vector3 GetNextWayPoint()
     {
-        if (isMoving)
+        if (isMoving && !AtEndOfPath)
         {
-            // Only reached while moving; when stopped, the current position is returned instead.
+            // Only reached while moving with a waypoint left; otherwise the current position is returned instead.
             return pathPoints[nextWaypointIndex];
         }
         return _transform.position;

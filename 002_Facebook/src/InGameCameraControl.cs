@@ -205,6 +205,10 @@ public class InGameCameraControl : MonoBehaviour
     {
         if (freeze > 0 || Time.timeScale == 0f)
         {
+            if (gesture.Phase == ContinuousGesturePhase.Ended)
+            {
+                isDraging = false;
+            }
             return;
         }
 

@@ -90,6 +90,12 @@ public class LeaderboardManager : MonoSingleton<LeaderboardManager>
             if (ses[index].id == Player.Instance.FiguresId.ToString() && ses[index].country == Player.Instance.CountryID)
               break;
         }
+        if (index >= ses.Count)
+        {
+            relatePlayers.Clear();
+            Messenger.Broadcast("UpdateLeaderboard");
+            return;
+        }
         var my = ses[index];
         var credit = ses[index].rankCredit;
         var mayRank = ses[index].rank;
@@ -198,8 +204,12 @@ public class LeaderboardManager : MonoSingleton<LeaderboardManager>
         }
         if (!friendsIds.Contains(Player.Instance.CountryID + Player.Instance.FiguresId))
         {
-            friendsIds.Add(Player.Instance.CountryID + Player.Instance.FiguresId);
-            friendPlayers.Add(GetMyItem());
+            var myItem = GetMyItem();
+            if (myItem.id == Player.Instance.FiguresId.ToString())
+            {
+                friendsIds.Add(Player.Instance.CountryID + Player.Instance.FiguresId);
+                friendPlayers.Add(myItem);
+            }
         }
         Util.BubbleSort(friendPlayers,CompareRankCredit);
         Messenger.Broadcast("UpdateLeaderboardFriend");

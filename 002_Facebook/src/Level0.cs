@@ -49,7 +49,7 @@ public class Level0 : MonoBehaviour
             Application.Quit();
         }
 
-        if (msg == LanguageManager.inst.GetText("Try again"))
+        if (msg == "OK" || msg == LanguageManager.inst.GetText("Try again"))
         {
             this.Start();
         }

@@ -79,6 +79,7 @@ public class LoadModels : MonoBehaviour
 	private void OnDisable()
 	{
 		Messenger.RemoveListener("ProfileUpdated", new Callback(this.Init));
+		this.init = false;
 	}
 
 	/// <summary>

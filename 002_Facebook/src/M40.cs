@@ -18,6 +18,8 @@ public class M40 : GunRotatableTank
             _anim["ready"].time = _anim["ready"].time < _anim["ready"].length ? _anim["ready"].time : _anim["ready"].length;
             _anim["ready"].speed = -1;
             _anim.Play("ready");
+            StartCoroutine(StartIdle_delay(_anim["ready"].time));
+            return;
         }
         _anim.CrossFade("stand");
     }

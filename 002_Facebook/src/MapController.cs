@@ -152,7 +152,8 @@ public class MapController : MonoBehaviour
             else
             {
                 targetPosition = ScoutMapLocalPosition;
-                SetMapCameraLocalPosition(targetPosition);
+                map.localPosition = new Vector3(targetPosition.x, targetPosition.y, map.localPosition.z);
+                SetMapCameraLocalPosition(-targetPosition);
 
                 //scout 下，任务界面所在的区块，是缩小的 
                 mapCamera.orthographicSize = minOrthographicSize - 0.1f;

@@ -102,6 +102,7 @@ public class MapController2 : MonoBehaviour
         //set middle field of view
         mapCamera.fieldOfView = (maxFieldOfView + minFieldOfView) / 2;
         fieldOfView = mapCamera.fieldOfView;
+        moveSpeed = baseMoveSpeed * fieldOfView / maxFieldOfView;
         CalculateViewSize();
         if (focusObject != null) {
             MoveToFocus(focusObject, 40);
@@ -190,8 +191,8 @@ public class MapController2 : MonoBehaviour
             return;
         }
         
-        // Flick inertia reuses the last drag delta scaled by moveSpeed. moveSpeed stays zero until
-        // the first pinch.
+        // Flick inertia reuses the last drag delta scaled by moveSpeed. moveSpeed is set at start
+        // and updated on each pinch.
         targetPosition += dragDelta * moveSpeed;
         
         targetPosition = ClampTargetPosition(targetPosition);

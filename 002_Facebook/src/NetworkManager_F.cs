@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Reflection;
+using System.Globalization;
 
 public class UnitNetMessageCacheManager
 {
@@ -261,7 +262,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string targetName = _target.gameObject.name;
         Vector3 vec = _unit.transform.position;
 
-        string ret = unitName + "|" + targetName + "|" + vec.x.ToString("F1") + "|" + vec.y.ToString("F1") + "|" + Time.realtimeSinceStartup;
+        string ret = unitName + "|" + targetName + "|" + vec.x.ToString("F1", CultureInfo.InvariantCulture) + "|" + vec.y.ToString("F1", CultureInfo.InvariantCulture) + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartAttack", ret);
     }
 
@@ -274,9 +275,9 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string _tarID = msgArr[1];
         Vector3 vec;
         vec = new Vector3();
-        vec.x = float.Parse(msgArr[2]);
-        vec.y = float.Parse(msgArr[3]);
-        float _timestamp = float.Parse(msgArr[4]);
+        vec.x = float.Parse(msgArr[2], CultureInfo.InvariantCulture);
+        vec.y = float.Parse(msgArr[3], CultureInfo.InvariantCulture);
+        float _timestamp = float.Parse(msgArr[4], CultureInfo.InvariantCulture);
         BasicUnit _unit = null;
         BasicUnit _targetUnit = null;
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))

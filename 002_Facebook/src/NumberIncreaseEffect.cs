@@ -77,6 +77,7 @@ public class NumberIncreaseEffect:MonoBehaviour
             if (!isIncreasing)
             {
                 CompatedEffec();
+                return;
             }
             spriteText.Text ="+"+ ( (int)curValue).ToString();
         }

@@ -1043,8 +1043,9 @@ public class PageController : MonoSingleton<PageController>
     {
         if (isWaitForEndMaskBringIn)
         {
-            // Hides the first mask but does not reset First.Block, which stays true until
-            // ClickFirstMask or another blocking call changes it.
+            // Hides the first mask and resets First.Block, so later popups on it can be
+            // dismissed by a mask tap.
+            First.Block = false;
             BringOutFirstMask();
             isWaitForEndMaskBringIn = false;
         }

@@ -705,7 +705,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 				Invoke("BringOutMessageBox", 3f);
 			}
 		}
-		else if(becomeMaster)
+		else if(becomeMaster || PhotonNetwork.player.isMasterClient)
 		{
 			StopAllCoroutines();
 			SetIsReady(true);

@@ -586,7 +586,7 @@ public class PhotonNetworkRoomManager2013_3_21_back : Photon.MonoBehaviour
             }
 		}
 		
-		else if(becomeMaster)
+		else if(becomeMaster || PhotonNetwork.player.isMasterClient)
 		{
 			StopAllCoroutines();
 			SetIsReady(true);

@@ -85,12 +85,12 @@ public class PhotonTransformSync : Photon.MonoBehaviour {
                         {
                             // Only 10% of the gap to the interpolated pose is closed each frame,
                             // which smooths jitter at the cost of extra lag.
-                            myTransform.position = Vector3.Slerp(myTransform.position, Vector3.Slerp(lhs.pos, rhs.pos, t), physInterp);
+                            myTransform.position = Vector3.Lerp(myTransform.position, Vector3.Lerp(lhs.pos, rhs.pos, t), physInterp);
                             myTransform.rotation = Quaternion.Slerp(myTransform.rotation, Quaternion.Slerp(lhs.rot, rhs.rot, t), physInterp);
                         }
                         else if (syncOption == SyncOption.Pos)
                         {
-                            myTransform.position = Vector3.Slerp(myTransform.position, Vector3.Slerp(lhs.pos, rhs.pos, t), physInterp);
+                            myTransform.position = Vector3.Lerp(myTransform.position, Vector3.Lerp(lhs.pos, rhs.pos, t), physInterp);
                         }
                         else if (syncOption == SyncOption.Rot)
                         {

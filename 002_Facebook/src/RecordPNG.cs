@@ -50,6 +50,7 @@ public class RecordPNG : MonoBehaviour
 		if (this.record)
 		{
 			Texture2D texture2D = new Texture2D(Screen.width, Screen.height, TextureFormat.ARGB32, false);
+			Texture2D source = texture2D;
 			texture2D.ReadPixels(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), 0, 0);
 			texture2D.Apply();
 			texture2D = TextureTools.TrimAlpha(texture2D);
@@ -68,6 +69,11 @@ public class RecordPNG : MonoBehaviour
 				// dir is set only by the Filling menus, so use one of them before playing.
 				File.WriteAllBytes(this.dir + path, bytes);
 			}
+			if (texture2D != null && texture2D != source)
+			{
+				Destroy(texture2D);
+			}
+			Destroy(source);
 			this.record = false;
 		}
 	}

@@ -172,17 +172,16 @@ public class RoadManager : MonoBehaviour
             _inst = this;
         }
 
-        // These writes come before the null check below, so a missing road transform throws here
-        // and the error log is never reached.
-        roadUp.transform.localPosition = new Vector3(0, 50, 0);
-        roadBottom.transform.localPosition = new Vector3(0, -250, 0);
-
+        // The local positions are written only after the null check below passes.
         if (roadBottom == null || roadUp == null)
         {
             MyDebug.Debug.LogError("Please Set Road");
         }
         else
         {
+            roadUp.transform.localPosition = new Vector3(0, 50, 0);
+            roadBottom.transform.localPosition = new Vector3(0, -250, 0);
+
             // World positions are read after the local positions are forced, so the limits depend
             // on this object's parent transform.
             roadUpY = roadUp.position.y;
@@ -218,9 +217,9 @@ public class RoadManager : MonoBehaviour
     {
         if (_point.y > roadUpY)
         {
-            // Adds up to one unit of jitter above the limit, so a clamped point can sit slightly
-            // outside the road.
-            _point.y = roadUpY + Random.value;
+            // Subtracts up to one unit of jitter below the limit, so a clamped point stays inside
+            // the road.
+            _point.y = roadUpY - Random.value;
         }
         else if (_point.y < roadBottomY)
         {

@@ -162,6 +162,8 @@ public class SelectManager : MonoBehaviour {
 		unit = SearchUnitByRay(startPos);		
 		if(unit == null)
 		{
+			offsetPos = Vector3.zero;
+			orgOffsetPos = Vector3.zero;
 			unit = SearchUnitNearPos(dragWorldPoint);
 		}
 		if(unit != null && unit is GroundMovableUnit)

@@ -178,8 +178,9 @@ public class SimpleTank : General_Tank_2D
 		// 没有摧毁动画就快点销毁
 		if( !hasPlayDestroyAnim )
 		{
-            // Without the clip, dieTime is not set and EndDie comes after 3 s.
+            // Without the clip, EndDie comes after 3 s and dieTime drives the fade-out in DieProgress.
             Invoke("EndDie", 3);
+            dieTime = Time.time + 3;
 		}
 		r = gameObject.GetComponentsInChildren<Renderer>();
     }

@@ -37,6 +37,7 @@ public class SupportAnimation : MonoBehaviour
         // Stops tweens left on this object so a repeated Play does not run against the last call's
         // tweens.
         iTween.Stop(base.gameObject);
+        base.StopAllCoroutines();
         // Width is startSize × 10: a startSize of 5 gives width 50 and height 50 × hw.
         startSize *= 10f;
         this.ps.width = startSize;

@@ -27,8 +27,9 @@ public class TextPop : MonoBehaviour{
 	
 	private void  Awake(){
 		text = GetComponent<SpriteText>();
-		// Keeps the text's own colour; Start then zeroes its alpha so each pop begins invisible.
+		// Keeps the text's own colour and zeroes its alpha so each pop begins invisible.
 		apha0Color = text.color;
+		apha0Color.a = 0;
 		state = State.Normal;
 	}
 	

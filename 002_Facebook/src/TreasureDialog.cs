@@ -70,7 +70,7 @@ public class TreasureDialog : EZData.MonoBehaviourContext
 	
 	void OnDestroy()
 	{
-		if (_inst == null)
+		if (_inst == this)
 		{
 			_inst = null;
 		}

@@ -185,7 +185,7 @@ public class TxtMsgPage : MonoBehaviour
 	void Update()
 	{
 		// Messages expire oldest first, so decrementing activeCnt drops the last slot. A newer
-		// message that ends early still stays visible until older ones expire.
+		// message that ends early is hidden, and its slot is freed once older ones expire.
 		int n = activeCnt;
 		for (int i = 0; i < n; i++)
 		{
@@ -207,7 +207,10 @@ public class TxtMsgPage : MonoBehaviour
 				{
 					txtAlpha[i] = 0;
 					msg[i].gameObject.SetActive(false);
-					activeCnt--;
+					if (i == activeCnt - 1)
+					{
+						activeCnt--;
+					}
 				}
 			}
 			

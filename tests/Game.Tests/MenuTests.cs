@@ -40,6 +40,8 @@ namespace Game.Tests
                 Assert.Contains("label UI/TxtMsgPage/Msg0: ", locked);
                 Assert.Contains("Headquarters", locked);
                 Assert.DoesNotContain("data UnitPopup.UnitCode = GE2", locked);
+                TxtMsgPage.PopTxtMsg("Max level reached", DataUtil.Hash("sustain", 2, "fadeout", 2));
+                Assert.DoesNotContain("Headquarters", play.Type("wait 8", "screen"));
             }
         }
 

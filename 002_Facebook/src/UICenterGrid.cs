@@ -85,8 +85,9 @@ public class UICenterGrid : UIWidgetContainer
 		
 				int col = 0;
 				int row = 0;
+				int perLine = (maxPerLine > 0 && list.Count > maxPerLine) ? maxPerLine : list.Count;
 				bool isOdd = false;
-				if ((list.Count % 2) == 0){
+				if ((perLine % 2) == 0){
 						isOdd = false;
 				}
 				else{
@@ -96,11 +97,11 @@ public class UICenterGrid : UIWidgetContainer
 				if (isOdd) {
 						// Odd count uses integer division: 5 items give middle 2, placing them at
 						// -2..2 cells.
-						middle = list.Count/2;
+						middle = perLine/2;
 				} else {
 						// Even count centres between the middle pair: 4 items give 1.5, so -1.5,
 						// -0.5, 0.5, 1.5 cells.
-						middle = (list.Count - 1) / 2f;
+						middle = (perLine - 1) / 2f;
 				}
 				for (int i = 0; i < list.Count; i++) {
 						Transform t = list [i];

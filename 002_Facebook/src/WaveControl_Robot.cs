@@ -167,11 +167,15 @@ public class WaveControl_Robot : MonoBehaviour
 			}
 		}
 
-		// Only normalUnits is filled on this path, so CreateSupportUnits ends at once even if
-		// supportUnitCtns holds entries.
+		// Both code lists are filled from the remaining counts on this path.
 		foreach (KeyValuePair<string, int> kp in normalUnitCtns)
 		{
 			normalUnits.Add(kp.Key);
+		}
+
+		foreach (KeyValuePair<string, int> kp in supportUnitCtns)
+		{
+			supportUnits.Add(kp.Key);
 		}
 		
 	}

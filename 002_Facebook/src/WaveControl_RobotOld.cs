@@ -17,7 +17,8 @@ public class RobotBuildData
 	public override string ToString()
 	{
 		return string.Format("[RobotBuildData]unitCode :" + unitCode + "level : " + level
-		                     + "  probability:"+ probability+ "  waitTime:"+ waitTime);
+		                     + "  probability:"+ string.Join(",", System.Array.ConvertAll(probability, x => x.ToString()))
+		                     + "  waitTime:"+ string.Join(",", System.Array.ConvertAll(waitTime, x => x.ToString())));
 	}
 }
 
@@ -483,7 +484,7 @@ public class WaveControl_RobotOld : MonoBehaviour
 			List<string> tempList = new List<string>();
 			foreach (string shortCode in arr)
 			{
-				if(totalUnitsList.Contains(countryHeadCode + shortCode))
+				if(totalUnitsList.Contains(shortCode))
 				{
 					tempList.Add(shortCode);
 				}
@@ -524,7 +525,7 @@ public class WaveControl_RobotOld : MonoBehaviour
 			{
 				foreach (string shortCode in normalUnitCodeList)
 				{
-					if(totalUnitsList.Contains(countryHeadCode + shortCode))
+					if(totalUnitsList.Contains(shortCode))
 					{
 						tempList.Add(shortCode);
 					}
@@ -534,7 +535,7 @@ public class WaveControl_RobotOld : MonoBehaviour
 			{
 				foreach (string shortCode in supportUnitCodeList)
 				{
-					if(totalUnitsList.Contains(countryHeadCode + shortCode))
+					if(totalUnitsList.Contains(shortCode))
 					{
 						tempList.Add(shortCode);
 					}
@@ -654,7 +655,7 @@ public class WaveControl_RobotOld : MonoBehaviour
 		// Sized after the lists are built, so every index the pickers use has a matching
 		// timestamp.
 		this.lastCreateNormalTime = new int[this.normalList.Count];
-		this.lastCreateSupportTime = new int[supportList.Count];
+		this.lastCreateSupportTime = new int[this.supportList.Count];
 	}
 
 }

@@ -419,7 +419,7 @@ public class Workshop : MonoBehaviour
                 {
                     if (ws.Level > wsLevel)
                     {
-                        ws.PopMsgWhenUpgradeCompleted(ws.Level - 1);
+                        ws.PopMsgWhenUpgradeCompleted(wsLevel);
                     }
                     else
                     {

@@ -17,7 +17,8 @@ public struct Zipper
         try
         {
             ms = new MemoryStream();
-            int length = sBuffer.Length;
+            byte[] bytes = Encoding.UTF8.GetBytes(sBuffer);
+            int length = bytes.Length;
 
             using (BinaryWriter writer = new BinaryWriter(ms, Encoding.ASCII))
             {
@@ -26,7 +27,7 @@ public struct Zipper
 
                 stream = new BZip2OutputStream(ms);
 
-                stream.Write(Encoding.ASCII.GetBytes(sBuffer), 0, sBuffer.Length);
+                stream.Write(bytes, 0, bytes.Length);
 
                 stream.Close();
 
@@ -66,7 +67,7 @@ public struct Zipper
                 stream.Read(inflatedBytes, 0, inflatedBytes.Length);
                 stream.Close();
                 ms.Close();
-                retStr = Encoding.ASCII.GetString(inflatedBytes);
+                retStr = Encoding.UTF8.GetString(inflatedBytes);
 
                 reader.Close();
             }

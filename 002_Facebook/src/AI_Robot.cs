@@ -121,12 +121,15 @@ public class AI_Robot : MonoBehaviour {
 		return switchTime;
 	}
 	
+	void OnDestroy() {
+		Messenger.RemoveListener("GameEndEvent", OnGameEnd);
+	}
+
 	/// <summary>
 	/// Only the wave controller is destroyed here; the action controller listens for the same event
 	/// itself.
 	/// </summary>
 	private void OnGameEnd() {
-		Messenger.RemoveListener("GameEndEvent", OnGameEnd);
 		Destroy(rwc);
 		Destroy(this);
 	}

@@ -9,8 +9,7 @@ public class P51 : FighterAircraft
     protected override IEnumerator _Fire(int _fireCoroutineID)
     {
         float deltaY = 10.5f;
-        // The strafe line sits 10.5 below the target point.
-        float oriY = targetPoint.y - 10.5f;
+        float oriY = targetPoint.y;
         Vector3 tarPos;
         if (FaceDirection == UnitDirection.RIGHT)
         {

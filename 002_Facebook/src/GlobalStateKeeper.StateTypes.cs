@@ -21,7 +21,7 @@ public partial class GlobalStateKeeper
     {
         public const int Pvp = GameState.State_Online;
         public const int Gaming = GameState.State_Fighting;
-        public const int Robert = GameState.State_Ordinary;
+        public const int Robot = GameState.State_Ordinary;
         public const int BattleField = GlobalState.BattleFiled;
     }
 

@@ -126,7 +126,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		yield return new WaitForSeconds(delayTime);
 		// Falls back to offline play only if still unconnected after 25 to 35 seconds, the PvP
 		// page is shown, and no robot match is already running.
-		if(!PhotonNetwork.connected && PvpPageLogic.Exist() && PvpPageLogic.inst.isBringIn && !GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robert))
+		if(!PhotonNetwork.connected && PvpPageLogic.Exist() && PvpPageLogic.inst.isBringIn && !GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robot))
 		{
 			connectOffline = true;
 			becomeMaster = true;
@@ -231,7 +231,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 			StopAllCoroutines();
 			BattleManager.Inst.PrepareNetBattle(GameController.NetworkMode.Photon, true);
 			
-			bool isRobotState = GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robert);
+			bool isRobotState = GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robot);
 			// In a robot match there is no remote peer to notify, so the start RPC is skipped.
 			// SendOutgoingCommands flushes the RPC before the scene load can stall the frame.
 			if (!isRobotState)
@@ -285,7 +285,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		if(robotRoom == true)
 			return;
 		robotRoom = false;
-		GlobalStateKeeper.Instance.ExitState(GlobalStateKeeper.EGameState.Robert);
+		GlobalStateKeeper.Instance.ExitState(GlobalStateKeeper.EGameState.Robot);
 		RefreshOtherPlayer();
 	}
 	#endregion
@@ -458,7 +458,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 					VirtualPlayer robotPlayer = CreateRobotPlayer();
 					AddOtherPlayer(robotPlayer);
 					robotRoom = true;
-					GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robert);
+					GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robot);
 				}
 				RefreshOtherPlayer();
 			}
@@ -550,7 +550,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		
 		Debug.Log(Time.time+" Photon >>> OnConnectedToPhoton");
 		Reset();
-		GlobalStateKeeper.Instance.ExitState(GlobalStateKeeper.EGameState.Robert);
+		GlobalStateKeeper.Instance.ExitState(GlobalStateKeeper.EGameState.Robot);
 	}
 	
 	private void OnFailedToConnectToPhoton()
@@ -646,7 +646,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 		}
 		if(GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Gaming) || GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Pvp))
 		{
-			bool isRobotState = GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robert);
+			bool isRobotState = GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Robot);
 			if(!isRobotState)
 			{
 				OnPhotonPlayerDisconnected(null);
@@ -685,7 +685,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 
 		bool isFighting = GlobalStateKeeper.Instance.IsInState(GlobalStateKeeper.EGameState.Gaming);
 		robotRoom = true;
-		GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robert);
+		GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robot);
 		if(PhotonNetwork.room != null)
 		{
 			PhotonNetwork.room.open = false;
@@ -715,7 +715,7 @@ public class PhotonNetworkRoomManager : Photon.MonoBehaviour
 				VirtualPlayer robotPlayer = CreateRobotPlayer();
 				AddOtherPlayer(robotPlayer);
 				robotRoom = true;
-				GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robert);
+				GlobalStateKeeper.Instance.EnterState(GlobalStateKeeper.EGameState.Robot);
 			}
 			RefreshOtherPlayer();
 		}

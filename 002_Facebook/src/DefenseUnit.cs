@@ -147,9 +147,9 @@ public class DefenseUnit : GeneralUnit {
         }
         Vector3 myselfPos = _transform.position;
         float sqrCheckScanRange = this.CalcSqrtScanRange();//已考虑特殊加成
-        // Unlike SearchTarget, Z is included here, so depth differences can put a target out of
-        // range.
-        if ((_targetUnit.transform.position - myselfPos).sqrMagnitude > sqrCheckScanRange) {
+        Vector3 tarOffset = _targetUnit.transform.position - myselfPos;
+        tarOffset.z = 0f;
+        if (tarOffset.sqrMagnitude > sqrCheckScanRange) {
             return false;
         }
         return true;

@@ -59,7 +59,7 @@ public class GunRotatableTank : SimpleTank
                         minSqrtDist = sqrtDist;
                         _target = _unit;
                     }
-                    else if (sqrtDist < minSqrtDist)
+                    else if (sqrtDist < minSqrtDist && !ShoudChangeTarget(_unit, _target))
                     {
                         minSqrtDist = sqrtDist;
                         _target = _unit;
@@ -126,9 +126,10 @@ public class GunRotatableTank : SimpleTank
         {
             pos = leaderTrans.position;
         }
-        float dist = (_targetUnit.transform.position - pos).sqrMagnitude;
-        // Unlike SearchTarget, this passes at damageDist exactly 0.1, and measures from the leader
-        // without zeroing z.
+        Vector3 tarOffset = _targetUnit.transform.position - pos;
+        tarOffset.z = 0f;
+        float dist = tarOffset.sqrMagnitude;
+        // Unlike SearchTarget, this passes at damageDist exactly 0.1, and measures from the leader.
         if (dist > _scanRange || ((dist < _minAttackRange) && (initAttr.damageDist > 0.1f)))
         {
             return false;

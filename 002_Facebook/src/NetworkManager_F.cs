@@ -181,7 +181,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     public void SendUnitState_StartIdle(BasicUnit _unit)
     {
         string unitName = _unit.gameObject.name;
-        string paramStr = unitName + "|" + Time.realtimeSinceStartup;
+        string paramStr = unitName + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartIdle", paramStr);
     }
 
@@ -190,7 +190,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string[] msgArr = _data.Split('|');
         string _ID = msgArr[0];
-        float _timestamp = float.Parse(msgArr[1]);
+        float _timestamp = float.Parse(msgArr[1], CultureInfo.InvariantCulture);
         BasicUnit _unit;
 
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))
@@ -216,7 +216,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     {
         string unitName = _unit.gameObject.name;
         
-        string paramStr = unitName + "|" + Time.realtimeSinceStartup;
+        string paramStr = unitName + "|" + Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitState_StartMove", paramStr);
     }
     [RPC]
@@ -231,7 +231,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         yield return null;
         string[] _dataArr = _data.Split('|');
         string _ID = _dataArr[0];
-        float _timestamp = float.Parse(_dataArr[1]);
+        float _timestamp = float.Parse(_dataArr[1], CultureInfo.InvariantCulture);
 
         BasicUnit _unit = null;
 
@@ -310,7 +310,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
     public void SendUnitSpeed(BasicUnit _unit)
     {
         string unitName = _unit.gameObject.name;
-        string paramStr = unitName + "|" + _unit.Speed + "|" +Time.realtimeSinceStartup;
+        string paramStr = unitName + "|" + _unit.Speed.ToString(CultureInfo.InvariantCulture) + "|" +Time.realtimeSinceStartup.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetUnitSpeed", paramStr);
     }
 
@@ -320,8 +320,8 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string[] msgArr = _data.Split('|');
 
         string _ID = msgArr[0];
-        float _speed = float.Parse(msgArr[1]);
-        float _timestamp = float.Parse(msgArr[2]);
+        float _speed = float.Parse(msgArr[1], CultureInfo.InvariantCulture);
+        float _timestamp = float.Parse(msgArr[2], CultureInfo.InvariantCulture);
         BasicUnit _unit = null;
 
         if (UnitManager2D.Instance.ObjectPoolB.TryGetValue(_ID, out _unit))
@@ -429,9 +429,9 @@ public class NetworkManager_F : Photon.MonoBehaviour
         }
         string _data = _unitCode
             + "|" + _armyLevel
-            + "|" + _startPos.x
-            + "|" + _startPos.y
-            + "|" + _startPos.z
+            + "|" + _startPos.x.ToString(CultureInfo.InvariantCulture)
+            + "|" + _startPos.y.ToString(CultureInfo.InvariantCulture)
+            + "|" + _startPos.z.ToString(CultureInfo.InvariantCulture)
             + "|" + _armyUniqueName;
         SendMessageToAllPeersReliably("GetCreateUnit", _data);
     }
@@ -457,12 +457,12 @@ public class NetworkManager_F : Photon.MonoBehaviour
         }
         string _data = _unitCode
             + "|" + _armyLevel
-            + "|" + _startPos.x
-            + "|" + _startPos.y
-            + "|" + _startPos.z
-            + "|" + _tarPos.x
-            + "|" + _tarPos.y
-            + "|" + _tarPos.z
+            + "|" + _startPos.x.ToString(CultureInfo.InvariantCulture)
+            + "|" + _startPos.y.ToString(CultureInfo.InvariantCulture)
+            + "|" + _startPos.z.ToString(CultureInfo.InvariantCulture)
+            + "|" + _tarPos.x.ToString(CultureInfo.InvariantCulture)
+            + "|" + _tarPos.y.ToString(CultureInfo.InvariantCulture)
+            + "|" + _tarPos.z.ToString(CultureInfo.InvariantCulture)
             + "|" + _armyUniqueName;
         SendMessageToAllPeersReliably("GCUWTP", _data);
     }
@@ -487,9 +487,9 @@ public class NetworkManager_F : Photon.MonoBehaviour
             return;
         }
         string _data = _unitCode
-            + "|" + _tarPos.x
-            + "|" + _tarPos.y
-            + "|" + _tarPos.z;
+            + "|" + _tarPos.x.ToString(CultureInfo.InvariantCulture)
+            + "|" + _tarPos.y.ToString(CultureInfo.InvariantCulture)
+            + "|" + _tarPos.z.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetCreateSupportMark", _data);
     }
 
@@ -499,9 +499,9 @@ public class NetworkManager_F : Photon.MonoBehaviour
         string[] _strArr = _data.Split('|');
         Vector3 _targetPos = Vector3.zero;
         string _unitCode = _strArr[0];
-        _targetPos.x = float.Parse(_strArr[1]);
-        _targetPos.y = float.Parse(_strArr[2]);
-        _targetPos.z = float.Parse(_strArr[3]);
+        _targetPos.x = float.Parse(_strArr[1], CultureInfo.InvariantCulture);
+        _targetPos.y = float.Parse(_strArr[2], CultureInfo.InvariantCulture);
+        _targetPos.z = float.Parse(_strArr[3], CultureInfo.InvariantCulture);
 
         ExplosionManager.instance.MakeMarkSmoke(_unitCode, DataUtil.GetVisableZ(_targetPos));
     }
@@ -557,7 +557,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
             return;
         }
         string retStr = ((int)_result).ToString();
-        retStr = retStr + "|" + (int)FightingManager.Inst.WaitState + "|" + (int)FightTimeKeeper.Inst.TotalFightTime + "|"+delayTime;
+        retStr = retStr + "|" + (int)FightingManager.Inst.WaitState + "|" + (int)FightTimeKeeper.Inst.TotalFightTime + "|"+delayTime.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersReliably("GetGameResult", retStr);
     }
 
@@ -571,7 +571,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
         int totalFightTime = int.Parse(msgArr[2]);
         MyDebug.Debug.Log("OnlineFightResult >>>" + _data+"        remote waitState :"+waitState+"   totalFightTime :"+totalFightTime+" result:"+result.ToString());
         FightTimeKeeper.Inst.ResetGameTime(totalFightTime);
-        float delayTime = float.Parse(msgArr[3]);
+        float delayTime = float.Parse(msgArr[3], CultureInfo.InvariantCulture);
         switch (waitState)
         {
             case WaitState.Wait:
@@ -606,7 +606,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
 
     public void SendNextWayPoint()
     {
-        string _data = OnlinePathPointCollector.Inst.CollectNextPointsData()+'^'+NetWorkTime;
+        string _data = OnlinePathPointCollector.Inst.CollectNextPointsData()+'^'+NetWorkTime.ToString(CultureInfo.InvariantCulture);
         SendMessageToAllPeersUnreliably("GetNextWayPoint", _data);
     }
 
@@ -618,7 +618,7 @@ public class NetworkManager_F : Photon.MonoBehaviour
             string[] msgArr = _data.Split('^');
             if (msgArr.Length == 2)
             {
-                double time = double.Parse(msgArr[1]);
+                double time = double.Parse(msgArr[1], CultureInfo.InvariantCulture);
                 OnlinePathPointCollector.Inst.DispatchNextPointData(msgArr[0], time);
             }
         }

@@ -7,6 +7,7 @@
  * isA as seen by the sender.
  */
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class MineManager
@@ -56,7 +57,7 @@ public class MineManager
         Mine mine = Lay(_pos, _rot, _damage, _isA, nextID, level);
         if (mine != null && GlobalStateKeeper.Instance.IsPVP())
         {
-            string data = (_isA ? 1 : 0) + "|" + nextID + "|" + _pos.x + "|" + _pos.y + "|" + _pos.z + "|" + _damage + "|" + level;
+            string data = (_isA ? 1 : 0) + "|" + nextID + "|" + _pos.x.ToString(CultureInfo.InvariantCulture) + "|" + _pos.y.ToString(CultureInfo.InvariantCulture) + "|" + _pos.z.ToString(CultureInfo.InvariantCulture) + "|" + _damage + "|" + level;
             NetworkManager_F.Instance.SendCreateMine(data);
         }
         return mine;
@@ -67,7 +68,7 @@ public class MineManager
         string[] arr = _data.Split('|');
         bool senderIsA = arr[0] == "1";
         int id = int.Parse(arr[1]);
-        Vector3 pos = new Vector3(float.Parse(arr[2]), float.Parse(arr[3]), float.Parse(arr[4]));
+        Vector3 pos = new Vector3(float.Parse(arr[2], CultureInfo.InvariantCulture), float.Parse(arr[3], CultureInfo.InvariantCulture), float.Parse(arr[4], CultureInfo.InvariantCulture));
         Lay(pos, Quaternion.identity, int.Parse(arr[5]), !senderIsA, id, int.Parse(arr[6]));
     }
 

@@ -103,11 +103,12 @@ public class SelectManager : MonoBehaviour {
 
 	void OnDragEvt(DragGesture gesture)
 	{
-		if(freeze > 0 || Time.timeScale == 0f) { return; }
+		bool paused = freeze > 0 || Time.timeScale == 0f;
+		if(paused && !(isDraging && gesture.Phase == ContinuousGesturePhase.Ended)) { return; }
 		
-		// A second finger landing during a drag cancels it and ends all detection, so a two-finger
-		// swipe is never taken as a one-finger drag.
-		if(Input.touchCount > 1 && isDraging)
+		// A second finger landing during a drag, or a drag ending while paused, cancels it and ends
+		// all detection, so a two-finger swipe is never taken as a one-finger drag.
+		if((Input.touchCount > 1 || paused) && isDraging)
 		{
 			DefenceManager.Instance.EndDetect();
 			BornPointMgr.Instance.EndDetect();

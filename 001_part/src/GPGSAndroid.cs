@@ -45,11 +45,11 @@ public class GPGSAndroid
     GPGPlayer result = new GPGPlayer();
 
     // The Java player object is disposed once its three getters are called across JNI.
-    using (AndroidJavaObject plyaer = _plugin.Call<AndroidJavaObject>("UnityCallGetPlayerInfo")) {
+    using (AndroidJavaObject player = _plugin.Call<AndroidJavaObject>("UnityCallGetPlayerInfo")) {
 
-      result.playerName         = plyaer.Call<String>("getDisplayName");
-      result.playerId           = plyaer.Call<String>("getPlayerId");
-      result.retrievedTimestamp = plyaer.Call<long>("getRetrievedTimestamp");
+      result.playerName         = player.Call<String>("getDisplayName");
+      result.playerId           = player.Call<String>("getPlayerId");
+      result.retrievedTimestamp = player.Call<long>("getRetrievedTimestamp");
     }
 
     return result;

@@ -517,7 +517,7 @@ public class GroundMovableUnit : MovableUnit
         return true;
     }
 
-    protected bool ShoudChangeTarget(BasicUnit curTar, BasicUnit targetTar)
+    protected bool ShouldChangeTarget(BasicUnit curTar, BasicUnit targetTar)
     {
         if (curTar == null)
         {
@@ -565,12 +565,12 @@ public class GroundMovableUnit : MovableUnit
                 // The first hit, or a soldier replacing armor, wins outright; after that only a
                 // closer unit replaces it, and armor never replaces a soldier. A soldier found
                 // after another soldier is kept only if nearer.
-                if (ShoudChangeTarget(_target, _unit))
+                if (ShouldChangeTarget(_target, _unit))
                 {
                     minSqrtDist = sqrtDist;
                     _target = _unit;
                 }
-                else if (sqrtDist < minSqrtDist && !ShoudChangeTarget(_unit, _target))
+                else if (sqrtDist < minSqrtDist && !ShouldChangeTarget(_unit, _target))
                 {
                     minSqrtDist = sqrtDist;
                     _target = _unit;

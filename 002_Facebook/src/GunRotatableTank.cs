@@ -54,12 +54,12 @@ public class GunRotatableTank : SimpleTank
                 // which case any range is valid.
                 if (sqrtDist > _minAttackRange || initAttr.damageDist < 0.1f)//Khoảng cách có thể attack
                 {
-                    if (ShoudChangeTarget(_target, _unit))
+                    if (ShouldChangeTarget(_target, _unit))
                     {
                         minSqrtDist = sqrtDist;
                         _target = _unit;
                     }
-                    else if (sqrtDist < minSqrtDist && !ShoudChangeTarget(_unit, _target))
+                    else if (sqrtDist < minSqrtDist && !ShouldChangeTarget(_unit, _target))
                     {
                         minSqrtDist = sqrtDist;
                         _target = _unit;

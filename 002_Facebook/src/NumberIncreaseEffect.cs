@@ -45,7 +45,7 @@ public class NumberIncreaseEffect:MonoBehaviour
 		if (addValue == 0)
         {
             isIncreasing = false;
-            CompatedEffec();
+            CompletedEffect();
         }
     }
 
@@ -76,7 +76,7 @@ public class NumberIncreaseEffect:MonoBehaviour
             }
             if (!isIncreasing)
             {
-                CompatedEffec();
+                CompletedEffect();
                 return;
             }
             spriteText.Text ="+"+ ( (int)curValue).ToString();
@@ -85,7 +85,7 @@ public class NumberIncreaseEffect:MonoBehaviour
 
 
 
-    void CompatedEffec()
+    void CompletedEffect()
     {
         curValue = endValue;
         spriteText.Text = ((int)curValue).ToString();

@@ -18,7 +18,7 @@ public class TextPop : MonoBehaviour{
 	}
 	
 	private SpriteText text;
-	private Color apha0Color;
+	private Color alpha0Color;
 	private Color color;
 	
 	private float existTime;
@@ -28,13 +28,13 @@ public class TextPop : MonoBehaviour{
 	private void  Awake(){
 		text = GetComponent<SpriteText>();
 		// Keeps the text's own colour and zeroes its alpha so each pop begins invisible.
-		apha0Color = text.color;
-		apha0Color.a = 0;
+		alpha0Color = text.color;
+		alpha0Color.a = 0;
 		state = State.Normal;
 	}
 	
 	private void  Start(){
-		apha0Color.a = 0;
+		alpha0Color.a = 0;
 	}
 	
 	public void  Init(string _textContent, float _existTime = 1){
@@ -54,7 +54,7 @@ public class TextPop : MonoBehaviour{
 		transform.position = Vector3.forward - Vector3.up * 175;
 		
 		text.Text = _textContent;
-		color = apha0Color;
+		color = alpha0Color;
 		text.SetColor(color);
 	}
 	
@@ -75,8 +75,8 @@ public class TextPop : MonoBehaviour{
 		
 		text.Text = _textContent;
 		
-		// Uses the caller's colour but takes the starting alpha from apha0Color.
-		_color.a = apha0Color.a;
+		// Uses the caller's colour but takes the starting alpha from alpha0Color.
+		_color.a = alpha0Color.a;
 		color = _color;
 		
 		text.SetColor(_color);

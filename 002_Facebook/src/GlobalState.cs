@@ -15,7 +15,7 @@ public static class GlobalState
     public const int BeginWaveCount = GameState.State_Fighting;
     public const int Online_BATTLE_WITH_LOCAL_AI = GameState.State_Ordinary;
     // The battle scene is up: units register with UnitManager2D.
-    public const int BattleFiled = 256;
+    public const int BattleField = 256;
     // The scripted tutorial battle.
     public const int GS_MASTER_GUIDE = 4096;
     public const int PrepareMove = GameState.EditBattlePreview;

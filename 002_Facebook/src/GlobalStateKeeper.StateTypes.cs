@@ -9,7 +9,7 @@ public partial class GlobalStateKeeper
         public const int CLASSIC = GameState.State_Online;
         public const int FIGHTING = GameState.State_Fighting;
         public const int ROBOT = GameState.State_Ordinary;
-        public const int BATTLEWAITING = GlobalState.BattleFiled;
+        public const int BATTLEWAITING = GlobalState.BattleField;
         // Any dialog before the fight, the battle preview included.
         public const int DIALOGING = GameState.EditBattlePreview;
         public const int BOSSLEVEL = 65536;
@@ -22,7 +22,7 @@ public partial class GlobalStateKeeper
         public const int Pvp = GameState.State_Online;
         public const int Gaming = GameState.State_Fighting;
         public const int Robot = GameState.State_Ordinary;
-        public const int BattleField = GlobalState.BattleFiled;
+        public const int BattleField = GlobalState.BattleField;
     }
 
     public static class EnumOperationState

@@ -175,7 +175,7 @@ public class GeneralUnit : StateableUnit
 		UpdateAffectMgr();
 
 		//动态给兵添加影子 
-        if (GlobalStateKeeper.Instance.IsInState(GlobalState.BattleFiled))
+        if (GlobalStateKeeper.Instance.IsInState(GlobalState.BattleField))
         {
             if (shadow == null && unitCode != null)
             {

@@ -69,7 +69,7 @@ public class RecordPNG : MonoBehaviour
 				// dir is set only by the Filling menus, so use one of them before playing.
 				File.WriteAllBytes(this.dir + path, bytes);
 			}
-			if (texture2D != null && texture2D != source)
+			if (texture2D != null)
 			{
 				Destroy(texture2D);
 			}

@@ -15,11 +15,12 @@ public class LevelManager : MonoBehaviour {
 
         }
 
+        GPGSManager.AlertButtonClickedEvent += AlertButtonClickedEvent;
     }
 
 	void OnDestroy()
 	{
-		
+		GPGSManager.AlertButtonClickedEvent -= AlertButtonClickedEvent;
 	}
 
 
@@ -36,7 +37,7 @@ public class LevelManager : MonoBehaviour {
         if (Application.internetReachability == NetworkReachability.NotReachable)
         {
             MyDebug.Debug.LogError("Not Connect To Internet!");
-            EtceteraPlatformBinding.ShowAlertWithTitleMessageAndButton("Connection error", "Unable to connect with the server.Check your internet connection and try again.", "Try again");
+            GPGSAndroid.ShowAlert("Connection error", "Unable to connect with the server.Check your internet connection and try again.", "Try again", string.Empty);
             return;
         }
 

@@ -153,18 +153,17 @@ public class OppositeCommander2D : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The listener and the message-queue flag are set before the _awake guard, so they run on
-	/// every Awake call, including the forced call from Instance.
+	/// The message-queue flag is set before the _awake guard, so it runs on every Awake call,
+	/// including the forced call from Instance; the listener is added once, after the guard.
 	/// </summary>
 	private void Awake(){
-		Messenger.AddListener( "SwitchToRobotInFighting", SwitchToRobotInFighting );
-
 		PhotonNetwork.isMessageQueueRunning = true;
 
 		if (_awake)
 			return;
 		
 		_awake = true;
+		Messenger.AddListener( "SwitchToRobotInFighting", SwitchToRobotInFighting );
 		
 		// set singleton
 		if( _instance != null )

@@ -170,8 +170,8 @@ public class General_Tank_2D : GroundMovableUnit
         BasicUnit res = null;
         List<BasicUnit> resList = new List<BasicUnit>();
 
-        // The squared scan range gets extra². With the default extra of 100, 10000 is added.
-        float range = CalcSqrtScanRange() + (extra * extra);
+        // The scan range plus extra, squared. With the default extra of 100, 300 becomes 400².
+        float range = Mathf.Pow(Mathf.Sqrt(CalcSqrtScanRange()) + extra, 2);
         Vector3 pos = _transform.position;
 
         // Only enemies that are alive and in front of the unit are candidates. Distance ignores z.

@@ -12,9 +12,9 @@ public class U2Tank : SimpleTank {
         List<BasicUnit> canTargetList = new List<BasicUnit>();
         List<BasicUnit> armorCanTargetList = new List<BasicUnit>();
         List<BasicUnit> nonArmorCanTargetList = new List<BasicUnit>();
-        // The value is a squared range: the squared scan range plus the square of the bonus. For
-        // example, 90000 plus a 100 bonus gives a limit of 100000.
-        float minRange = this.CalcSqrtScanRange() + tmpRange * tmpRange;
+        // The value is a squared range: the scan range plus the bonus, squared. For example, a
+        // squared scan range of 90000 (300) and a 100 bonus give 400², a limit of 160000.
+        float minRange = Mathf.Pow(Mathf.Sqrt(this.CalcSqrtScanRange()) + tmpRange, 2);
         Vector3 myselfPos = _transform.position;
         List<BasicUnit> sourceList1 = isA ? UnitManager2D.Instance.UnitListB : UnitManager2D.Instance.UnitListA;
         for (int i = 0; i < sourceList1.Count; ++i) {
